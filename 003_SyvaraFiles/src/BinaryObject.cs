@@ -62,4 +62,9 @@ namespace Syvara.Files
             return string.Format("{0} {1}", this.objectId, this.position);
         }
     }
+
+    [Flags]
+    public enum BinaryObjectFlags
+    {
+    }
 }

@@ -190,4 +190,12 @@ namespace Syvara.Files
             return string.Format("{0}-{1}({2}, {3})", this.impactName, this.materialName, this.component, this.modifier);
         }
     }
+
+    public enum ImpactEffectComponent : short
+    {
+    }
+
+    public enum ImpactEffectModifier : short
+    {
+    }
 }

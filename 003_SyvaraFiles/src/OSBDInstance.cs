@@ -55,4 +55,90 @@ namespace Syvara.Files
             get { return data as AmbientSound; }
         }
     }
+
+    // A sound group: its volume and pitch and the names of the sounds it picks from, a 32-bit count
+    // then 32 bytes a name.
+    [TypeConverter(typeof(ExpandableObjectConverter))]
+    public class SoundGroup
+    {
+        private float volume;
+        private float pitch;
+        private string[] sounds;
+
+        internal SoundGroup(FileReader reader)
+        {
+            volume = reader.ReadSingle();
+            pitch = reader.ReadSingle();
+            sounds = reader.ReadStringArray(reader.ReadInt32(), 32);
+        }
+        public float Volume
+        {
+            get { return volume; }
+        }
+        public float Pitch
+        {
+            get { return pitch; }
+        }
+        public string[] Sounds
+        {
+            get { return sounds; }
+        }
+    }
+
+    // A looping sound: the 32-byte name of the group it plays, heard fully within MinDistance and
+    // not beyond MaxDistance.
+    [TypeConverter(typeof(ExpandableObjectConverter))]
+    public class AmbientSound
+    {
+        private string group;
+        private float minDistance;
+        private float maxDistance;
+
+        internal AmbientSound(FileReader reader)
+        {
+            group = reader.ReadString(32);
+            minDistance = reader.ReadSingle();
+            maxDistance = reader.ReadSingle();
+        }
+        public string Group
+        {
+            get { return group; }
+        }
+        public float MinDistance
+        {
+            get { return minDistance; }
+        }
+        public float MaxDistance
+        {
+            get { return maxDistance; }
+        }
+    }
+
+    // A sound played once, laid out as AmbientSound.
+    [TypeConverter(typeof(ExpandableObjectConverter))]
+    public class ImpulseSound
+    {
+        private string group;
+        private float minDistance;
+        private float maxDistance;
+
+        internal ImpulseSound(FileReader reader)
+        {
+            group = reader.ReadString(32);
+            minDistance = reader.ReadSingle();
+            maxDistance = reader.ReadSingle();
+        }
+        public string Group
+        {
+            get { return group; }
+        }
+        public float MinDistance
+        {
+            get { return minDistance; }
+        }
+        public float MaxDistance
+        {
+            get { return maxDistance; }
+        }
+    }
 }

@@ -55,4 +55,10 @@ namespace Syvara.Files
             return string.Format("{0} {1}", this.Position, this.particleClass);
         }
     }
+
+    [Flags]
+    public enum ParticleFlags : short
+    {
+        Decal = 2
+    }
 }

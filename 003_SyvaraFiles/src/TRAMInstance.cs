@@ -8,6 +8,7 @@ namespace Syvara.Files
 	{
 		Unk1				= 1,
 		Unk2				= 2,
+		NonStatic			= 4,
 		Unk			 	= 8,
 		Compressed			= 0x20,
 		Unk6				= 0x40,

@@ -141,4 +141,8 @@ namespace Syvara.Particles
             return stringBuilder.ToString();
         }
     }
+
+    public enum ParticleActionType
+    {
+    }
 }

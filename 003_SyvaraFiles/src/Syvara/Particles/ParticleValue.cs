@@ -167,4 +167,23 @@ namespace Syvara.Particles
         /// </summary>
         public static readonly ParticleValue[] EmptyValues = new ParticleValue[0];
     }
+
+    /// <summary>
+    /// An empty slot holds zeros: a Variable with no name, which IsDefined leaves out.
+    /// </summary>
+    public enum ParticleValueType
+    {
+        Unknown = 0,
+        Variable = 0,
+        InstanceName = 1,
+        Float = 2,
+        RandomFloat = 3,
+        NormalDistributionFloat = 4,
+        Color = 5,
+        RandomColor = 6,
+        NormalDistributionColor = 7,
+        Int32 = 8,
+        Int16 = 9,
+        TimeCycle = 10
+    }
 }

@@ -63,4 +63,9 @@ namespace Syvara.Particles
             return this.name;
         }
     }
+
+    public enum ParticleStorageType
+    {
+        Int16 = 1
+    }
 }
