@@ -122,6 +122,11 @@ namespace Syvara.Browser.Framework
                 band = dockPanel.top.Bounds;
                 rc = new Rectangle(band.Left, band.Bottom, band.Width, control.Height - 17);
             }
+            // It joins the side's last band where DockLayoutPanel.OnControlAdded puts it there.
+            DockPanelTarget side = control is TabStrip ? dockPanel.left : dockPanel.top;
+            DockPanelBand last = side.Bands.Count == 0 ? null : side.Bands[side.Bands.Count - 1];
+            if (last != null && !last.CanStretch && last.IsResizable == control is TabStrip)
+                rc = last.Bounds;
 
             band = Rectangle.Union(band, rc);
             band.Inflate(floatMargin, floatMargin);

@@ -107,7 +107,10 @@ namespace Syvara.Browser.Framework
 
             // Check if the mouse cursor is within it
             if (bounds.Contains(e.X, e.Y))
+            {
                 ShowDropDown(); // Their loss if they release to quickly
+                Push(false); // so the release runs no command
+            }
             else
                 buttonPressed = true;
         }
