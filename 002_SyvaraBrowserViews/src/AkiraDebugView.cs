@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using Syvara.Files;
-using Syvara.Files.Templates;
 using Syvara.Browser.Framework;
 
 namespace Syvara.Browser.Views

@@ -852,9 +852,9 @@ namespace Syvara.Browser.Views
 
 			int textureFrame;
 
-			if ((texture.Flags & TXAPFlags.Random) != 0)
+			if ((texture.Flags & TexOflags.AnimRandom) != 0)
 				textureFrame = rand.Next(0, animation.Count);
-			else if ((texture.Flags & TXAPFlags.BackAndForth) != 0)
+			else if ((texture.Flags & TexOflags.Bidir) != 0)
 			{
 				int twice = animation.Count * 2 - 1;
 				textureFrame = frame % twice;
@@ -1212,7 +1212,7 @@ namespace Syvara.Browser.Views
 						intersectionPoint = ray.Position + ray.Direction * intersection.Value;
 
 						AGQGProjectionPlane projectionPlane =
-							(AGQGProjectionPlane)((quadFlags[i] & AGQGFlags.ProjectionMask) >> 25);
+							(AGQGProjectionPlane)((int)(quadFlags[i] & AGQGFlags.ProjectionMask) >> 25);
 
 						{
 							bool h;
@@ -1461,7 +1461,7 @@ namespace Syvara.Browser.Views
 			{
 				float y;
 
-				if ((bnv.Flags & AKILFlags.PointsFloor) != 0 && bnv.Floor.Normal != Vector3.Zero)
+				if ((bnv.Flags & AKVAFlags.Horizontal) != 0 && bnv.Floor.Normal != Vector3.Zero)
 					y = (-bnv.Floor.D - bnv.Floor.Normal.Z * corners[i].Z - bnv.Floor.Normal.X * corners[i].X) / bnv.Floor.Normal.Y + 0.1f;
 				else
 					y = bnv.BoundingBox.Min.Y + 0.1f;
@@ -1541,7 +1541,7 @@ namespace Syvara.Browser.Views
 
 					for (int i = 0; i < corners.Length; i++)
 					{
-						if ((bnv.Flags & AKILFlags.PointsFloor) != 0)
+						if ((bnv.Flags & AKVAFlags.Horizontal) != 0)
 							corners[i].Y =
 								(-bnv.Floor.D - bnv.Floor.Normal.Z * corners[i].Z -
 								bnv.Floor.Normal.X * corners[i].X) / bnv.Floor.Normal.Y + 0.1f;
@@ -1626,7 +1626,7 @@ namespace Syvara.Browser.Views
 				return;
 			}
 
-			if ((bnv.Flags & AKILFlags.PointsFloor) != 0)
+			if ((bnv.Flags & AKVAFlags.Horizontal) != 0)
 			{
 				float distance = bnv.Floor.DotCoordinate(position);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Syvara.Files;
-using Syvara.Files.Templates;
 using Syvara.Browser.Framework;
 
 namespace Syvara.Browser.Views

@@ -21,7 +21,7 @@ namespace Syvara.Browser.Views
 
             foreach (var part in ofga.Parts)
             {
-                if ((part.GeometryFlags & OFGAElementGeometryFlags.AlwaysHide) == 0)
+                if ((part.GeometryFlags & AGQGFlags.Invisible) == 0)
                     LoadGeometry(part.Geometry);
 
                 shownBounds = BoundingSphere.CreateMerged(shownBounds, BoundingSphere.CreateFromBoundingBox(part.Geometry.Points.BoundingBox));

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Syvara.Files;
-using Syvara.Files.Templates;
 using Syvara.Files.Binary;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;

@@ -75,7 +75,7 @@ namespace Syvara.Browser.Views
 			particle = instance.ParticleClass;
 
 			var textureName = particle.Appearance.TextureName;
-			if ((particle.Flags1 & ParticleFlags.Flags1.UVAnimation) != 0)
+			if ((particle.Flags1 & ParticleClassFlags1.UVAnimation) != 0)
 			{
 				txmp = null;
 				textures = null;

@@ -32,7 +32,7 @@ namespace Syvara.Browser.Views
             if (oncc == null)
             {
                 // konoko_generic not in DAT file, let's take the first available agent model
-                var konokos = static_tram.File.GetDescriptors(TemplateTag.CharacterClass);
+                var konokos = static_tram.File.GetDescriptors(TemplateTag.ONCC);
                 foreach (var descriptor in konokos)
                 {
                     oncc = (ONCCInstance)descriptor.Instance;

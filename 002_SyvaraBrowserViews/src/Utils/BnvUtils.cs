@@ -85,7 +85,7 @@ namespace Syvara.Browser.Views.Utils
 				{
 					var point = item[i];
 
-					if ((bnv.Flags & BnvFlags.Flag1) != 0)
+					if ((bnv.Flags & AKVAFlags.Horizontal) != 0)
 					{
 						// floor bnv
 						y = (-bnv.Floor.D

@@ -337,4 +337,9 @@ namespace Syvara.Browser.Views.Utils
 			return enumerator.Leafs;
 		}
 	}
+
+	enum AdjacencyDirection
+	{
+		Nx, Px, Ny, Py, Nz, Pz
+	}
 }

@@ -224,7 +224,7 @@ namespace Syvara.Browser.Views.Utils
 						if (!octtree.NodeContains(nodeIndex, ref intersectionPoint))
 							continue;
 
-						var projectionPlane = (AGQGProjectionPlane)((flags & (AGQGFlags.UnknownFlag2 | AGQGFlags.UnknownFlag1)) >> 25);
+						var projectionPlane = (AGQGProjectionPlane)((int)(flags & (AGQGFlags.UnknownFlag2 | AGQGFlags.UnknownFlag1)) >> 25);
 
 						if ((flags & AGQGFlags.ThreePointPolygon) != 0)
 							hit = PointInTriangle(ref intersectionPoint, quadIndex, projectionPlane);

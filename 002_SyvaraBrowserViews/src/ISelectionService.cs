@@ -1,0 +1,7 @@
+namespace Syvara.Browser.Views
+{
+    public interface ISelectionService
+    {
+        void SetSelectedObject(object selectedObject);
+    }
+}

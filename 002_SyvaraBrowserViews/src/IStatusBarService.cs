@@ -1,0 +1,7 @@
+namespace Syvara.Browser.Views
+{
+    public interface IStatusBarService
+    {
+        void SetStatusText(string text);
+    }
+}

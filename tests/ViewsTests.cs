@@ -1,0 +1,159 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Syvara.Browser.Views;
+using Syvara.Files;
+using Xunit;
+
+namespace Syvara.Tests
+{
+    public class ViewsTests : IServiceProvider, INavigationService, ISelectionService
+    {
+        private Instance navigated;
+        private object selected;
+
+        public object GetService(Type type)
+        {
+            return type.IsInstanceOfType(this) ? this : null;
+        }
+
+        void INavigationService.NavigateToInstance(Instance instance) { navigated = instance; }
+
+        void INavigationService.ShowView(Control view) { }
+
+        void ISelectionService.SetSelectedObject(object selectedObject) { selected = selectedObject; }
+
+        // Shows the view of the record in a form, as the main window does.
+        private Control Show(Instance instance)
+        {
+            var view = new ViewFactory(this).GetView(instance);
+            var form = new Form { ClientSize = new System.Drawing.Size(320, 240) };
+            view.Dock = DockStyle.Fill;
+            form.Controls.Add(view);
+            form.Show();
+            Application.DoEvents();
+            return view;
+        }
+
+        private static void Call(Control control, Type type, string method, object e)
+        {
+            type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new[] { e });
+        }
+
+        private static InstanceFileBuilder Ints(params int[] values)
+        {
+            var b = new InstanceFileBuilder();
+            b.Add(TemplateTag.AGQR, "ints", w => { w.Write(new byte[20]); w.Write(values.Length); foreach (int v in values) w.Write(v); });
+            return b;
+        }
+
+        private static InstanceFileBuilder Texture()
+        {
+            var b = new InstanceFileBuilder();
+            b.Raw.Write(-1);
+            b.Add(TemplateTag.TXMP, "white", w => { w.Write(0); w.Write((short)1); w.Write((short)1); w.Write((int)TXMPFormat.TEXTURE_ARGB8888); w.Write(0L); w.Write(0); });
+            return b;
+        }
+
+        [Fact]
+        public void TagPicksItsTableView()
+        {
+            var b = new InstanceFileBuilder();
+            b.Add(TemplateTag.PNTA, "points", w => { w.Write(new byte[20]); w.Write(2); w.Write(new byte[12]); w.Write(1f); w.Write(2f); w.Write(3f); });
+            var view = Show(b.Open().Descriptors[0].Instance);
+
+            Assert.Equal("PointArrayView", view.GetType().Name);
+            var grid = (DataGridView)view.Controls[0];
+            Assert.Equal(new[] { "Index", "X", "Y", "Z" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
+            Assert.Equal(2, grid.Rows.Count);
+            Assert.Equal(3f, grid.Rows[1].Cells[3].Value);
+        }
+
+        [Fact]
+        public void UnregisteredArrayGetsArrayViewAndRecordGetsPropertyView()
+        {
+            var b = Ints(7, 8);
+            b.Add(TemplateTag.TxtC, "text", w => w.Write(0));
+            var file = b.Open();
+            var factory = new ViewFactory(this);
+
+            Assert.Equal(typeof(ArrayView), factory.GetView(file.Descriptors[0].Instance).GetType());
+            Assert.Equal("PropertyView", factory.GetView(file.Descriptors[1].Instance).GetType().Name);
+        }
+
+        [Fact]
+        public void RowSelectionReachesSelectionService()
+        {
+            var grid = (DataGridView)Show(Ints(7, 8, 9).Open().Descriptors[0].Instance).Controls[0];
+            grid.ClearSelection();
+            grid.Rows[2].Selected = true;
+
+            Assert.Equal(9, selected.GetType().GetProperty("Value").GetValue(selected));
+        }
+
+        [Fact]
+        public void DoubleClickOnDescriptorNavigates()
+        {
+            var b = Ints(7);
+            b.Add(TemplateTag.TxtC, "text", w => w.Write(0));
+            var file = b.Open();
+            var view = (ArrayView)Show(file.Descriptors[0].Instance);
+            view.InstanceDescriptors = file.Descriptors;
+            Call(view.Controls[0], typeof(DataGridView), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 1));
+
+            Assert.Same(file.Descriptors[1].Instance, navigated);
+        }
+
+        [Fact]
+        public void SoundSaveAsWritesWaveData()
+        {
+            var b = new InstanceFileBuilder();
+            b.Raw.Write(new byte[] { 1, 2, 3, 4 });
+            b.Add(TemplateTag.SNDD, "beep", w => { w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16); w.Write(60); w.Write(4); w.Write(0); });
+            var sndd = b.Open().GetInstance<SNDDInstance>("beep");
+            var view = Show(sndd);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".wav");
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.AcceptButton != null);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            timer.Start();
+            ((Button)view.Controls["btnSaveAs"]).PerformClick();
+
+            Assert.Equal(sndd.GetSoundData(), File.ReadAllBytes(path));
+            Assert.Contains("1.00 seconds", view.Controls.Cast<Control>().Select(c => c.Text));
+        }
+
+        [Fact]
+        public void GraphicsViewCreatesDeviceAndEffect()
+        {
+            var view = Show(Texture().Open().Descriptors[0].Instance);
+
+            Assert.Equal("TextureView", view.GetType().Name);
+            Assert.NotNull(view.GetType().GetProperty("GraphicsDevice").GetValue(view));
+            Assert.NotNull(view.GetType().BaseType.GetField("effect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view));
+        }
+
+        [Fact]
+        public void F12WritesScreenshot()
+        {
+            var view = Show(Texture().Open().Descriptors[0].Instance);
+            string folder = Path.Combine(Application.StartupPath, "Screenshots");
+            var before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+            Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.F12));
+            string path = Directory.GetFiles(folder).Except(before).Single();
+
+            using (var png = new System.Drawing.Bitmap(path))
+                Assert.Equal(view.ClientSize, png.Size);
+            File.Delete(path);
+        }
+    }
+}
