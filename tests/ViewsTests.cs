@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Syvara.Tests
 {
+    [Collection("WinForms")]
     public class ViewsTests : IServiceProvider, INavigationService, ISelectionService
     {
         private Instance navigated;

@@ -249,18 +249,18 @@ namespace Syvara.Browser.Framework
 						length += Spacing(item);
 				}
 
-				if (length > rc.Bottom)
+				if (length > rc.Height)
 				{
 					for (int i = 0; i < rects.Length; i++)
 					{
-						item.Items[i].Length = (item.Items[i].Length * rc.Bottom) / length;
+						item.Items[i].Length = (item.Items[i].Length * rc.Height) / length;
 					}
 				}
-				else if (length < rc.Bottom)
+				else if (length < rc.Height)
 				{
 					for (int i = 0; i < rects.Length; i++)
 					{
-						item.Items[i].Length = (item.Items[i].Length * rc.Bottom) / length;
+						item.Items[i].Length = (item.Items[i].Length * rc.Height) / length;
 					}
 				}
 

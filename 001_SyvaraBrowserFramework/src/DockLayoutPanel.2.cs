@@ -435,9 +435,9 @@ namespace Syvara.Browser.Framework
 				{
 					Rectangle banditemrect = Last(item.Items).Bounds;
 					if (target.IsHorizontal)
-						row = banditemrect.Width + 1;
+						row = banditemrect.Right + 1;
 					else
-						row = banditemrect.Height + 1;
+						row = banditemrect.Bottom + 1;
 				}
 
 				AddControl(control, target, item, row);

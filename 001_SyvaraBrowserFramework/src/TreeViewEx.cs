@@ -62,22 +62,21 @@ namespace Syvara.Browser.Framework
 
             Color foreColor;
             Color backColor;
-            // Only the selected row gets a background fill here; other rows keep what has already
-            // been drawn under them.
+            // Every row gets its background fill: Mono leaves a white box under the node text.
             if (node == this.SelectedNode)
             {
                 foreColor = Color.Black;
                 backColor = Color.FromArgb(191, 191, 191);
-
-                using (Brush b = new SolidBrush(backColor))
-                {
-                    g.FillRectangle(b, rc.X, rc.Y, rc.Width, rc.Height);
-                }
             }
             else
             {
                 foreColor = this.ForeColor;
                 backColor = this.BackColor;
+            }
+
+            using (Brush b = new SolidBrush(backColor))
+            {
+                g.FillRectangle(b, rc.X, rc.Y, rc.Width, rc.Height);
             }
 
             // Text goes into the node's own bounds, which start after the indent, not into the

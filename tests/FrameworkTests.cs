@@ -1,0 +1,175 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Syvara.Browser.Framework;
+using Syvara.Browser.Framework.Input;
+using Xunit;
+using ToolStrip = Syvara.Browser.Framework.ToolStrip;
+using ToolStripButton = Syvara.Browser.Framework.ToolStripButton;
+using ToolStripMenuItem = Syvara.Browser.Framework.ToolStripMenuItem;
+using MenuStrip = Syvara.Browser.Framework.MenuStrip;
+
+namespace Syvara.Tests
+{
+    [Collection("WinForms")]
+    public class FrameworkTests
+    {
+        private static Form Show(params Control[] controls)
+        {
+            var form = new Form { StartPosition = FormStartPosition.Manual, Bounds = new Rectangle(0, 0, 640, 480) };
+            form.Controls.AddRange(controls);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        private static ToolStrip Strip(params string[] texts)
+        {
+            var strip = new ToolStrip();
+            foreach (string text in texts)
+                strip.Items.Add(new ToolStripButton { Text = text, DisplayStyle = ToolStripItemDisplayStyle.Text });
+            return strip;
+        }
+
+        // Presses (and releases) the left button at the middle of an item, as the mouse would.
+        private static void Click(Control strip, Syvara.Browser.Framework.ToolStripItem item, bool release = true)
+        {
+            Point p = item.Bounds.Location + new Size(item.Bounds.Width / 2, item.Bounds.Height / 2);
+            var e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+            foreach (string name in release ? new[] { "OnMouseDown", "OnMouseUp" } : new[] { "OnMouseDown" })
+                typeof(Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(strip, new object[] { e });
+        }
+
+        [Fact]
+        public void DockPanelLaysOutToolStripsInOrderAndTabStripsStacked()
+        {
+            var panel = new DockLayoutPanel { Dock = DockStyle.Fill };
+            ToolStrip a = Strip("One", "Two", "Three"), b = Strip("B"), c = Strip("C");
+            TabStrip t1 = new TabStrip(), t2 = new TabStrip();
+            t1.Items.Add(new TabStripItem("Tree", new Panel()));
+            t2.Items.Add(new TabStripItem("Grid", new Panel()));
+            foreach (Control control in new Control[] { a, b, c, t1, t2 })
+                panel.Controls.Add(control);
+            using (Show(panel))
+            {
+                Assert.True(a.Right <= b.Left && b.Right <= c.Left && c.Top == a.Top);
+                Assert.Equal(0, t1.Left);
+                Assert.True(t1.Top >= a.Bottom && t2.Top > t1.Bottom && t2.Bottom == panel.ClientSize.Height);
+                // Two tool windows of one band start at the same length, so they share it evenly
+                // once the lengths have settled to the band's height.
+                for (int i = 0; i < 3; i++)
+                    panel.PerformLayout();
+                Assert.InRange(t1.Height - t2.Height, -2, 2);
+                Assert.True(panel.ContentPanel.RectangleToScreen(panel.ContentPanel.ClientRectangle).Left >= t1.RectangleToScreen(t1.ClientRectangle).Right);
+            }
+        }
+
+        [Fact]
+        public void ToolStripOverflowsItemsThatDoNotFit()
+        {
+            ToolStrip strip = Strip("One", "Two", "Three", "Four", "Five", "Six");
+            strip.Width = 120;
+            strip.PerformLayout();
+
+            Assert.Same(strip, strip.Items[0].Parent);
+            Assert.NotSame(strip, strip.Items[5].Parent);
+        }
+
+        [Fact]
+        public void MenuItemOpensItsDropDownAndClosesItOnSecondPress()
+        {
+            var file = new ToolStripMenuItem("&File");
+            file.DropDownItems.Add(new ToolStripMenuItem("E&xit"));
+            var menu = new MenuStrip { Dock = DockStyle.Top };
+            menu.Items.Add(file);
+            using (Show(menu))
+            {
+                Click(menu, file);
+                Application.DoEvents();
+                Assert.True(file.DropDown.Visible && file.Pressed);
+                Assert.IsAssignableFrom<Form>(file.DropDown.Parent);
+                Assert.True(file.DropDownItems[0].Bounds.Height > 0);
+
+                Click(menu, file);
+                Assert.False(file.DropDown.Visible);
+            }
+        }
+
+        [Fact]
+        public void TabStripSelectsTabAndShowsItsControl()
+        {
+            Panel first = new Panel(), second = new Panel();
+            var strip = new TabStrip { Dock = DockStyle.Fill };
+            var tab = new TabStripItem("Second", second);
+            strip.Items.Add(new TabStripItem("First", first));
+            strip.Items.Add(tab);
+            using (Show(strip))
+            {
+                Assert.True(first.Visible && !second.Visible);
+                Click(strip, tab, false);
+                Assert.True(tab.IsSelected && second.Visible && !first.Visible);
+                Assert.Equal("Second", strip.Text);
+            }
+        }
+
+        [Fact]
+        public void CommandEnablesAndDisablesTheItemsSharingIt()
+        {
+            var command = new UICommand(true) { Text = "Open" };
+            int executed = 0;
+            command.Executed += delegate { executed++; };
+            var button = new ToolStripButton { Command = command, DisplayStyle = ToolStripItemDisplayStyle.Text };
+            var item = new ToolStripMenuItem { Command = command };
+            ToolStrip strip = Strip();
+            strip.Dock = DockStyle.Top;
+            strip.Items.Add(button);
+            using (Show(strip))
+            {
+                Click(strip, button);
+                command.Enabled = false;
+                Assert.False(button.Enabled || item.Enabled);
+                Click(strip, button);
+                Assert.Equal(1, executed);
+
+                command.Enabled = true;
+                Assert.True(button.Enabled && item.Enabled);
+                Assert.Equal("Open", item.Text);
+            }
+        }
+
+        [Fact]
+        public void WindowPlacementSavesAndLoadsThroughOptionsFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "syvara-" + Guid.NewGuid().ToString("N"), "settings.txt");
+            var bounds = new Rectangle(50, 60, 400, 300);
+            using (Form form = Show())
+            {
+                form.DesktopBounds = bounds;
+                var options = new OptionsFile(path);
+                WindowPlacement.SavePlacement(form, options);
+                options.Save();
+            }
+
+            var loaded = new OptionsFile(path);
+            Assert.True(loaded.HasValue("Placement"));
+            using (var form = new Form())
+            {
+                WindowPlacement.LoadPlacement(form, loaded);
+                form.Show();
+                Assert.Equal(bounds, form.DesktopBounds);
+            }
+        }
+
+        [Fact]
+        public void ServiceRegistryReturnsWhatWasAdded()
+        {
+            var services = new AppServices();
+            services.AddService(typeof(IServiceProvider), services);
+
+            Assert.Same(services, services.GetService(typeof(IServiceProvider)));
+            Assert.Null(services.GetService(typeof(Form)));
+        }
+    }
+}
