@@ -21,7 +21,7 @@ using ToolStripMenuItem = Syvara.Browser.Framework.ToolStripMenuItem;
 
 namespace Syvara.Browser
 {
-    public class AppForm : Form, ISelectionService, IStatusBarService, IUIService
+    public class AppForm : Form, INavigationService, ISelectionService, IStatusBarService, IUIService
     {
         internal DockLayoutPanel dockPanel;
         private readonly AppServices services = new AppServices();
@@ -30,12 +30,16 @@ namespace Syvara.Browser
         private readonly TreeViewEx tree = new TreeViewEx();
         private readonly PropertyGrid propertyGrid = new PropertyGrid();
         private readonly Label status = new Label();
+        private readonly ViewFactory viewFactory;
+        private Control view;
 
         public AppForm()
         {
             Text = "Syvara Browser";
             Size = new Size(1024, 720);
             BackColor = Color.FromArgb(51, 51, 51);
+            viewFactory = new ViewFactory(services);
+            services.AddService(typeof(INavigationService), this);
             services.AddService(typeof(ISelectionService), this);
             services.AddService(typeof(IStatusBarService), this);
             services.AddService(typeof(IUIService), this);
@@ -59,6 +63,8 @@ namespace Syvara.Browser
                 InstanceDescriptor descriptor = tree.SelectedNode.Tag as InstanceDescriptor;
                 if (descriptor != null)
                     ShowInstance(descriptor.Instance);
+                else
+                    ShowView(new ArrayView(services) { InstanceDescriptors = tree.SelectedNode.Nodes.Cast<TreeNode>().Select(n => (InstanceDescriptor)n.Tag).ToList() });
             };
             TabStrip instances = new TabStrip();
             instances.Items.Add(new TabStripItem("Instances", tree));
@@ -105,6 +111,31 @@ namespace Syvara.Browser
         private void ShowInstance(Instance instance)
         {
             SetSelectedObject(instance);
+            ShowView(viewFactory.GetView(instance));
+        }
+
+        public void NavigateToInstance(Instance instance)
+        {
+            foreach (TreeNode group in tree.Nodes)
+                foreach (TreeNode node in group.Nodes)
+                    if (node.Tag == instance.Descriptor)
+                    {
+                        tree.SelectedNode = node;
+                        return;
+                    }
+            ShowInstance(instance);
+        }
+
+        public void ShowView(Control view)
+        {
+            if (this.view != null)
+            {
+                dockPanel.ContentPanel.Controls.Remove(this.view);
+                viewFactory.ReturnView(this.view);
+            }
+            this.view = view;
+            view.Dock = DockStyle.Fill;
+            dockPanel.ContentPanel.Controls.Add(view);
         }
 
         protected override void OnLoad(EventArgs e)
