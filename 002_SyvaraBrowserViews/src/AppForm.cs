@@ -110,8 +110,8 @@ namespace Syvara.Browser
 
         private void ShowInstance(Instance instance)
         {
-            SetSelectedObject(instance);
             ShowView(viewFactory.GetView(instance));
+            SetSelectedObject(instance);
         }
 
         public void NavigateToInstance(Instance instance)
