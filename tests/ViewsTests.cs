@@ -156,5 +156,42 @@ namespace Syvara.Tests
                 Assert.Equal(view.ClientSize, png.Size);
             File.Delete(path);
         }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        [Fact]
+        public void ModelViewFramesTheModel()
+        {
+            var b = new InstanceFileBuilder();
+            int p = b.Add(TemplateTag.PNTA, "p", w => { w.Write(new byte[20]); w.Write(3); foreach (float f in new[] { 0f, 0, 0, 8, 0, 0, 8, 6, 0 }) w.Write(f); });
+            int t = b.Add(TemplateTag.TXCA, "t", w => { w.Write(new byte[20]); w.Write(3); w.Write(new byte[24]); });
+            int s = b.Add(TemplateTag.IDXA, "s", w => { w.Write(new byte[20]); w.Write(3); w.Write(int.MinValue); w.Write(1); w.Write(2); });
+            b.Add(TemplateTag.M3GM, "m", w => { w.Write(p); w.Write(0); w.Write(t); w.Write(s); w.Write(0L); w.Write(0); });
+            var view = Show(b.Open().GetInstance<M3GMInstance>("m"));
+            var camera = view.GetType().GetProperty("Camera").GetValue(view);
+
+            Assert.Equal(new Microsoft.Xna.Framework.Vector3(4, 3, 0), camera.GetType().GetProperty("Position").GetValue(camera));
+            Assert.Equal(15f, (float)camera.GetType().GetProperty("Orbit").GetValue(camera), 3);
+        }
+
+        [Fact]
+        public void DialogFontReadsGlyphBitmapAtGlyphWidth()
+        {
+            var b = Texture();
+            int part = b.Add(TemplateTag.PSpc, "part", w => { w.Write(new byte[72]); w.Write(1); });
+            b.Add(TemplateTag.PSUI, "psui_syvaraUI", w => { for (int i = 0; i < 0x2C; i++) w.Write(part); });
+            int glyphs = b.Add(TemplateTag.TSGA, "g", w => { w.Write(new byte[65 * 20]); foreach (short v in new short[] { 65, 5, 4, 1, 0, 0 }) w.Write(v); w.Write(new byte[8 + 190 * 20]); });
+            int font = b.Add(TemplateTag.TSFT, "f", w => { w.Write(new byte[20]); w.Write(glyphs); w.Write(new byte[255 * 4]); w.Write(1); w.Write(new byte[] { 0, 0, 0, 255 }); });
+            int family = b.Add(TemplateTag.TSFF, "ff", w => { w.Write(new byte[20]); w.Write(1); w.Write(font); });
+            b.Add(TemplateTag.WMDD, "d", w => { w.Write(new byte[276]); w.Write(1); w.Write(new byte[] { 65 }); w.Write(new byte[255]); w.Write((short)1); w.Write(new byte[14]); w.Write((short)20); w.Write((short)20); w.Write(family); w.Write(new byte[10]); w.Write((short)9); });
+            var view = Show(b.Open().GetInstance<WMDDInstance>("d"));
+            view.GetType().GetMethod("Draw").Invoke(view, null);
+            var texture = Field(((System.Collections.IDictionary)Field(view, "fonts")).Values.Cast<object>().Single(), "fontTexture");
+
+            Assert.Equal(new uint[] { uint.MaxValue, uint.MaxValue, uint.MaxValue, 0, 0 }, ((uint[])Field(texture, "Pixels")).Take(5));
+        }
     }
 }

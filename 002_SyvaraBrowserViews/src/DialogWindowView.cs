@@ -328,7 +328,7 @@ namespace Syvara.Browser.Views
 
                     for (int yy = 0; yy < h; yy++)
                     {
-                        for (int xx = 0; xx < w; xx++)
+                        for (int xx = 0; xx < tsga.GlyphWidth; xx++)
                         {
                             int d = x + xx + (y + yy) * 256;
 

@@ -49,12 +49,12 @@ namespace Syvara.Browser.Views
 			if (instance == null) {
 				return;
 			}
+			this.Camera.Position = Vector3.Zero;
+			this.Camera.Orbit = 50;
 			LoadModel();
    			if (modelVertices.Count == 0 || modelIndices.Count == 0) {
    				return;
    			}
-			this.Camera.Position = Vector3.Zero;
-			this.Camera.Orbit = 50;
 			this.vertexBuffer = CreateVertexBuffer(modelVertices.ToArray());
 			this.indexBuffer = CreateIndexBuffer (modelIndices.ToArray());
 			if (FrameCount == 1) {
