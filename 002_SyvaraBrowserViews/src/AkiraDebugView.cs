@@ -77,6 +77,7 @@ namespace Syvara.Browser.Views
 						onlvView = new AkiraView(serviceProvider);
 						onlvView.Dock = DockStyle.Fill;
 						Controls.Add(onlvView);
+						onlvView.BringToFront();
 					}
 					onlvView.Instance = onlvInstances[0].Instance;
 				}

@@ -97,6 +97,7 @@ namespace Syvara.Browser.Views
                         akevView = new AKEVView(serviceProvider);
                         akevView.Dock = DockStyle.Fill;
                         this.Controls.Add(akevView);
+                        akevView.BringToFront();
                     }
 
                     akevView.Instance = (AKEVInstance)candidates[0].Instance;

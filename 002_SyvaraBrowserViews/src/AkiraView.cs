@@ -1209,7 +1209,7 @@ namespace Syvara.Browser.Views
 
 					if (intersection != null && intersection.Value <= nearestIntersection)
 					{
-						intersectionPoint = ray.Position + ray.Direction * intersection.Value;
+						Vector3 point = ray.Position + ray.Direction * intersection.Value;
 
 						AGQGProjectionPlane projectionPlane =
 							(AGQGProjectionPlane)((int)(quadFlags[i] & AGQGFlags.ProjectionMask) >> 25);
@@ -1218,12 +1218,13 @@ namespace Syvara.Browser.Views
 							bool h;
 
 							if ((quadFlags[i] & AGQGFlags.Beam) != 0)
-								h = PointInTriangle(ref intersectionPoint, i, projectionPlane);
+								h = PointInTriangle(ref point, i, projectionPlane);
 							else
-								h = PointInQuad(ref intersectionPoint, i, projectionPlane);
+								h = PointInQuad(ref point, i, projectionPlane);
 
 							if (h)
 							{
+								intersectionPoint = point;
 								intersectedQuadIndex = i;
 								nearestIntersection = intersection.Value;
 							}

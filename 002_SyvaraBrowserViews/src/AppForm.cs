@@ -121,6 +121,7 @@ namespace Syvara.Browser
                     if (node.Tag == instance.Descriptor)
                     {
                         tree.SelectedNode = node;
+                        tree.Focus();
                         return;
                     }
             ShowInstance(instance);

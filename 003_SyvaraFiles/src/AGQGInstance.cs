@@ -69,7 +69,7 @@ namespace Syvara.Files
 		GhostFan = 1 << 3,
 		Triangle = 1 << 4,
 		ThreePointPolygon = Triangle,
-		Beam = 1 << 5,
+		Beam = Triangle,
 		Invisible = 1 << 6,
 		InvisibleForCollision = 1 << 7,
 		HasFurniture = 1 << 8,

@@ -325,7 +325,7 @@ namespace Syvara.Browser.Views.Xna
                 }
 
                 if (cameraSettings != null)
-                    this.cameraSettings.Dispose();
+                    (this.cameraSettings.Parent ?? this.cameraSettings).Dispose();
 
                 if (this.timer != null)
                     this.timer.Dispose();
