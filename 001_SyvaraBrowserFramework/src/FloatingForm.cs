@@ -111,21 +111,15 @@ namespace Syvara.Browser.Framework
                 return Rectangle.Empty;
 
             Control control = Controls[0];
-            Rectangle band, rc;
-            if (control is TabStrip)
-            {
-                band = dockPanel.left.Bounds;
-                rc = new Rectangle(band.Right, band.Top, control.Width, band.Height);
-            }
-            else
-            {
-                band = dockPanel.top.Bounds;
-                rc = new Rectangle(band.Left, band.Bottom, band.Width, control.Height - 17);
-            }
+            bool tabStrip = control is TabStrip;
+            DockPanelTarget side = tabStrip ? dockPanel.left : dockPanel.top;
+            Rectangle band = side.Bounds;
+            Rectangle rc = tabStrip
+                ? new Rectangle(band.Right, band.Top, control.Width, band.Height)
+                : new Rectangle(band.Left, band.Bottom, band.Width, control.Height - 17);
             // It joins the side's last band where DockLayoutPanel.OnControlAdded puts it there.
-            DockPanelTarget side = control is TabStrip ? dockPanel.left : dockPanel.top;
             DockPanelBand last = side.Bands.Count == 0 ? null : side.Bands[side.Bands.Count - 1];
-            if (last != null && !last.CanStretch && last.IsResizable == control is TabStrip)
+            if (last != null && !last.CanStretch && last.IsResizable == tabStrip)
                 rc = last.Bounds;
 
             band = Rectangle.Union(band, rc);

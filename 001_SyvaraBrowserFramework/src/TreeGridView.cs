@@ -138,8 +138,7 @@ namespace Syvara.Browser.Framework
         {
             if (!expanded)
                 return;
-            foreach (TreeGridNode node in Nodes)
-                node.RemoveRows();
+            RemoveChildRows();
             expanded = false;
         }
 
@@ -196,7 +195,7 @@ namespace Syvara.Browser.Framework
             node.InsertRows(row);
         }
 
-        internal void OnNodesCleared()
+        internal void RemoveChildRows()
         {
             foreach (TreeGridNode node in Nodes)
                 node.RemoveRows();
@@ -220,7 +219,7 @@ namespace Syvara.Browser.Framework
 
         protected override void ClearItems()
         {
-            owner.OnNodesCleared();
+            owner.RemoveChildRows();
             base.ClearItems();
         }
     }
