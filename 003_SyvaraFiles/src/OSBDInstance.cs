@@ -85,16 +85,16 @@ namespace Syvara.Files
         }
     }
 
-    // A looping sound: the 32-byte name of the group it plays, heard fully within MinDistance and
+    // A placed sound: the 32-byte name of the group it plays, heard fully within MinDistance and
     // not beyond MaxDistance.
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class AmbientSound
+    public abstract class PlacedSound
     {
         private string group;
         private float minDistance;
         private float maxDistance;
 
-        internal AmbientSound(FileReader reader)
+        internal PlacedSound(FileReader reader)
         {
             group = reader.ReadString(32);
             minDistance = reader.ReadSingle();
@@ -114,31 +114,19 @@ namespace Syvara.Files
         }
     }
 
-    // A sound played once, laid out as AmbientSound.
-    [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class ImpulseSound
+    // A looping sound.
+    public class AmbientSound : PlacedSound
     {
-        private string group;
-        private float minDistance;
-        private float maxDistance;
+        internal AmbientSound(FileReader reader) : base(reader)
+        {
+        }
+    }
 
-        internal ImpulseSound(FileReader reader)
+    // A sound played once.
+    public class ImpulseSound : PlacedSound
+    {
+        internal ImpulseSound(FileReader reader) : base(reader)
         {
-            group = reader.ReadString(32);
-            minDistance = reader.ReadSingle();
-            maxDistance = reader.ReadSingle();
-        }
-        public string Group
-        {
-            get { return group; }
-        }
-        public float MinDistance
-        {
-            get { return minDistance; }
-        }
-        public float MaxDistance
-        {
-            get { return maxDistance; }
         }
     }
 }
