@@ -68,6 +68,8 @@ namespace Syvara.Tests
                 Click(bar, split.Bounds, split.Bounds.Right - 3);
                 Assert.True(split.DropDown.Visible);
                 Assert.Equal(1, runs);
+                Click(bar, split.Bounds, split.Bounds.Right - 3);
+                Assert.Equal(1, runs);
                 split.DropDown.Close(WF.ToolStripDropDownCloseReason.AppFocusChange);
             }
         }

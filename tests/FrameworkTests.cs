@@ -10,6 +10,8 @@ using ToolStrip = Syvara.Browser.Framework.ToolStrip;
 using ToolStripButton = Syvara.Browser.Framework.ToolStripButton;
 using ToolStripMenuItem = Syvara.Browser.Framework.ToolStripMenuItem;
 using MenuStrip = Syvara.Browser.Framework.MenuStrip;
+using ToolStripDropDown = Syvara.Browser.Framework.ToolStripDropDown;
+using ToolStripSplitButton = Syvara.Browser.Framework.ToolStripSplitButton;
 
 namespace Syvara.Tests
 {
@@ -67,14 +69,25 @@ namespace Syvara.Tests
         }
 
         [Fact]
-        public void ToolStripOverflowsItemsThatDoNotFit()
+        public void ToolStripOverflowsItemsThatDoNotFitAndAButtonThereClosesTheOverflow()
         {
-            ToolStrip strip = Strip("One", "Two", "Three", "Four", "Five", "Six");
+            ToolStrip strip = Strip("One", "Two", "Three", "Four", "Five");
+            var split = new ToolStripSplitButton { Text = "Six", DisplayStyle = ToolStripItemDisplayStyle.Text };
+            split.DropDownItems.Add(new ToolStripMenuItem("Page"));
+            strip.Items.Add(split);
             strip.Width = 120;
             strip.PerformLayout();
 
             Assert.Same(strip, strip.Items[0].Parent);
-            Assert.NotSame(strip, strip.Items[5].Parent);
+            var overflow = (ToolStripDropDown)split.Parent;
+            Assert.NotSame(strip, overflow);
+            using (Show(strip))
+            {
+                overflow.OwnerItem.ShowDropDown();
+                Assert.True(overflow.Visible);
+                Click(overflow, split);
+                Assert.False(overflow.Visible);
+            }
         }
 
         [Fact]

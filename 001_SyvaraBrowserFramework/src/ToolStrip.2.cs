@@ -125,7 +125,7 @@ namespace Syvara.Browser.Framework {
 			
 			if (!AutoClose) return;
 			
-			if (dropDownItem == null || !dropDownItem.HasDropDownItems)		
+			if (dropDownItem == null || !dropDownItem.HasDropDownItems || item is ToolStripSplitButton)		
 				Close(ToolStripDropDownCloseReason.ItemClicked);
 		}
 		
@@ -246,6 +246,12 @@ namespace Syvara.Browser.Framework {
 	public class TabStrip : ToolStrip {
 		private static readonly TabStripLayout layoutEngine = new TabStripLayout();
 		private TabStripItem selectedTab = null;
+		
+		public TabStrip() {
+			// A click on the strip, its close button among it, leaves the focus where it is, so
+			// the focus does not go into the tab that the close button then removes.
+			SetStyle(ControlStyles.Selectable, false);
+		}
 		
 		protected override ToolStripButton CreateCloseButton() {
 			return new TabStripCloseButton();

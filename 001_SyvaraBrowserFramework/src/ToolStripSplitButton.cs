@@ -85,9 +85,12 @@ namespace Syvara.Browser.Framework
             base.OnMouseDown(e);
 
             // A press while the item already reports Pressed changes nothing, so a second press
-            // does not reopen the menu or set the flag.
+            // does not reopen the menu, set the flag or run the command on release.
             if (e.Button != MouseButtons.Left || Pressed)
+            {
+                Push(false);
                 return;
+            }
             
             // Determine drop-down arrow's rectangle
             Rectangle bounds = Bounds;
