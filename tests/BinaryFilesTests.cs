@@ -12,7 +12,7 @@ namespace Syvara.Tests
     public class BinaryFilesTests
     {
         // Writes a BINA record whose sep data is the type code followed by what body writes.
-        private static BINAInstance ReadBina(int type, Action<BinaryWriter> body)
+        internal static BINAInstance ReadBina(int type, Action<BinaryWriter> body)
         {
             var b = new InstanceFileBuilder();
             int offset = (int)b.Sep.BaseStream.Position;
@@ -29,7 +29,7 @@ namespace Syvara.Tests
         }
 
         // Size word, code and the BinaryObject fields: id, flags, position, rotation.
-        private static void ObjectHeader(BinaryWriter w, int size, int code, int id, float x)
+        internal static void ObjectHeader(BinaryWriter w, int size, int code, int id, float x)
         {
             w.Write(size);
             w.Write(code);

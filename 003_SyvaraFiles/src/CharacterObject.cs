@@ -32,6 +32,8 @@ namespace Syvara.Files
         public CharacterTeam Team { get { return this.team; } }
     }
 
+    // The plain converter shows a team the code does not name as its number.
+    [TypeConverter(typeof(TypeConverter))]
     public enum CharacterTeam
     {
         Player1 = 0

@@ -1,6 +1,7 @@
 /*
  * Reads a sound level object: after the BinaryObject fields, a 32-byte sound name, the shape it is
- * heard in as a 32-bit word, a box for the box shape and two radii for the sphere shape.
+ * heard in as a 32-bit word (0 sphere, 1 box), a box for the box shape and two radii for the sphere
+ * shape.
  */
 namespace Syvara.Files
 {
@@ -39,6 +40,7 @@ namespace Syvara.Files
 
     public enum GeometryType
     {
+        Sphere = 0,
         Box = 1
     }
 }
