@@ -40,6 +40,34 @@ namespace Syvara.Tests
             Assert.Same(tree.Nodes[1].Nodes[0], tree.SelectedNode);
             Assert.Equal("hi", content.Controls.Cast<Control>().Single().Text);
             Assert.Same(hello, All(form).OfType<PropertyGrid>().Single().SelectedObject);
+
+            form.OpenFile(new InstanceFileBuilder().Save());
+            Assert.Empty(content.Controls);
+            Assert.Null(All(form).OfType<PropertyGrid>().Single().SelectedObject);
+            form.Close();
+        }
+
+        [Fact]
+        public void CameraTabComesBackAfterItIsClosed()
+        {
+            var b = new InstanceFileBuilder();
+            ViewsTests.Model(b);
+            var form = new AppForm();
+            form.OpenFile(b.Save());
+            form.Show();
+            var tree = All(form).OfType<TreeViewEx>().Single();
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "M3GM").Nodes[0];
+            var view = All(form).OfType<DockLayoutPanel>().Single().ContentPanel.Controls[0];
+            var pressC = typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            System.Func<TabStrip> cameraTab = () => All(form).OfType<TabStrip>().SingleOrDefault(s => s.Text == "Camera");
+
+            pressC.Invoke(view, new object[] { new KeyEventArgs(Keys.C) });
+            var first = cameraTab();
+            first.Items.Remove(first.Items[0]);
+            first.Dispose();
+            Assert.Null(cameraTab());
+            pressC.Invoke(view, new object[] { new KeyEventArgs(Keys.C) });
+            Assert.NotNull(cameraTab());
             form.Close();
         }
     }

@@ -165,19 +165,29 @@ namespace Syvara.Tests
             return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        [Fact]
-        public void ModelViewFramesTheModel()
+        // A model "m" of one triangle, 8 wide and 6 high; returns its reference.
+        internal static int Model(InstanceFileBuilder b)
         {
-            var b = new InstanceFileBuilder();
             int p = b.Add(TemplateTag.PNTA, "p", w => { w.Write(new byte[20]); w.Write(3); foreach (float f in new[] { 0f, 0, 0, 8, 0, 0, 8, 6, 0 }) w.Write(f); });
             int t = b.Add(TemplateTag.TXCA, "t", w => { w.Write(new byte[20]); w.Write(3); w.Write(new byte[24]); });
             int s = b.Add(TemplateTag.IDXA, "s", w => { w.Write(new byte[20]); w.Write(3); w.Write(int.MinValue); w.Write(1); w.Write(2); });
-            b.Add(TemplateTag.M3GM, "m", w => { w.Write(p); w.Write(0); w.Write(t); w.Write(s); w.Write(0L); w.Write(0); });
-            var view = Show(b.Open().GetInstance<M3GMInstance>("m"));
-            var camera = view.GetType().GetProperty("Camera").GetValue(view);
+            return b.Add(TemplateTag.M3GM, "m", w => { w.Write(p); w.Write(0); w.Write(t); w.Write(s); w.Write(0L); w.Write(0); });
+        }
 
-            Assert.Equal(new Microsoft.Xna.Framework.Vector3(4, 3, 0), camera.GetType().GetProperty("Position").GetValue(camera));
-            Assert.Equal(15f, (float)camera.GetType().GetProperty("Orbit").GetValue(camera), 3);
+        [Fact]
+        public void ModelAndWeaponViewsFrameTheModel()
+        {
+            var b = new InstanceFileBuilder();
+            int m = Model(b);
+            // A weapon with that model, no particles and one firing mode.
+            b.Add(TemplateTag.ONWC, "w", w => { w.Write(new byte[88]); w.Write(m); w.Write(new byte[102]); w.Write((short)0); w.Write((short)1); w.Write(new byte[2000]); });
+            var file = b.Open();
+            foreach (var view in new[] { Show(file.GetInstance<M3GMInstance>("m")), Show(file.GetInstance<ONWCInstance>("w")) })
+            {
+                var camera = view.GetType().GetProperty("Camera").GetValue(view);
+                Assert.Equal(new Microsoft.Xna.Framework.Vector3(4, 3, 0), camera.GetType().GetProperty("Position").GetValue(camera));
+                Assert.Equal(15f, (float)camera.GetType().GetProperty("Orbit").GetValue(camera), 3);
+            }
         }
 
         [Fact]
@@ -224,6 +234,46 @@ namespace Syvara.Tests
 
             Assert.Equal(0, selected.GetType().GetProperty("Index").GetValue(selected));
             Assert.Equal("{X:0 Y:0 Z:10}", status);
+        }
+
+        [Fact]
+        public void RoomOfAFileWithoutLevelFillsThePropertiesWithNo3DView()
+        {
+            var b = new InstanceFileBuilder();
+            Long(b, TemplateTag.AKVA, 1, new object[] { 0, 5, 0, 0, -1, -1 }.Concat(Enumerable.Repeat((object)0, 23)).ToArray());
+            var view = Show(b.Open().Descriptors[0].Instance);
+            var rooms = view.Controls.OfType<TreeView>().Single();
+            rooms.SelectedNode = rooms.Nodes[0];
+
+            Assert.Equal(5, ((AKVAElement)selected).BnvId);
+            Assert.DoesNotContain("AKEVView", view.Controls.Cast<Control>().Select(c => c.GetType().Name));
+        }
+
+        [Fact]
+        public void ObjectGridShowsSphereSoundsAndUnnamedTeams()
+        {
+            var sounds = BinaryFilesTests.ReadBina(0x4F424A43, w =>
+            {
+                w.Write(1);
+                BinaryFilesTests.ObjectHeader(w, 4 + 32 + 32 + 4 + 24 + 8, 0x534E4447, 1, 0f);
+                w.Write(new byte[32 + 4 + 24]);
+                w.Write(2f); w.Write(9f);
+                w.Write(0);
+            });
+            var characters = BinaryFilesTests.ReadBina(0x4F424A43, w =>
+            {
+                w.Write(1);
+                BinaryFilesTests.ObjectHeader(w, 4 + 32 + 63 + 32 + 63 + 4, 0x43484152, 2, 0f);
+                w.Write(new byte[63 + 32 + 63]);
+                w.Write(3);
+                w.Write(0);
+            });
+
+            foreach (var pair in new[] { Tuple.Create(sounds, "GeometryType", "Sphere"), Tuple.Create(characters, "Team", "3") })
+            {
+                var grid = Show(pair.Item1).Controls.OfType<DataGridView>().Single();
+                Assert.Equal(pair.Item3, grid.Rows[0].Cells[pair.Item2].FormattedValue);
+            }
         }
     }
 }

@@ -103,7 +103,8 @@ namespace Syvara.Browser.Views
                     akevView.Instance = (AKEVInstance)candidates[0].Instance;
                 }
             }
-            akevView.BNV = bnv;
+            if (akevView != null)
+                akevView.BNV = bnv;
 
             var ss = GetService<ISelectionService>();
             if (ss != null)

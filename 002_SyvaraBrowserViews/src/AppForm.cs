@@ -86,6 +86,8 @@ namespace Syvara.Browser
         public void OpenFile(string path)
         {
             InstanceFile file = new FileManager(Path.GetDirectoryName(Path.GetFullPath(path))).OpenFile(path);
+            CloseView();
+            SetSelectedObject(null);
             tree.BeginUpdate();
             tree.Nodes.Clear();
             foreach (var group in file.Descriptors.GroupBy(d => d.Template.Name).OrderBy(g => g.Key))
@@ -129,14 +131,20 @@ namespace Syvara.Browser
 
         public void ShowView(Control view)
         {
-            if (this.view != null)
-            {
-                dockPanel.ContentPanel.Controls.Remove(this.view);
-                viewFactory.ReturnView(this.view);
-            }
+            CloseView();
             this.view = view;
             view.Dock = DockStyle.Fill;
             dockPanel.ContentPanel.Controls.Add(view);
+        }
+
+        private void CloseView()
+        {
+            if (view != null)
+            {
+                dockPanel.ContentPanel.Controls.Remove(view);
+                viewFactory.ReturnView(view);
+                view = null;
+            }
         }
 
         protected override void OnLoad(EventArgs e)

@@ -84,6 +84,7 @@ namespace Syvara.Browser.Views
                 RegisterViewer(TemplateTag.AKBP, typeof(AkiraRoomBspView));
                 RegisterViewer(TemplateTag.AKVA, typeof(AkiraRoomArrayView));
                 RegisterViewer(TemplateTag.DOOR, typeof(DoorClassView));
+                RegisterViewer(TemplateTag.ONWC, typeof(WeaponClassView));
             }
 
             TemplateTag templateCode = instance.Descriptor.Template.Tag;

@@ -689,7 +689,7 @@ namespace Syvara.Browser.Views.Xna
                     if (service == null)
                         break;
 
-                    if (cameraSettings == null || cameraSettings.IsDisposed)
+                    if (cameraSettings == null || cameraSettings.IsDisposed || cameraSettings.Parent == null)
                     {
                         cameraSettings = new CameraSettingsControl();
                         cameraSettings.Camera = camera;
