@@ -691,6 +691,9 @@ namespace Syvara.Browser.Views.Xna
 
                     if (cameraSettings == null || cameraSettings.IsDisposed || cameraSettings.Parent == null)
                     {
+                        // A closed tab only detaches its control, so the old one goes here.
+                        if (cameraSettings != null)
+                            cameraSettings.Dispose();
                         cameraSettings = new CameraSettingsControl();
                         cameraSettings.Camera = camera;
 
