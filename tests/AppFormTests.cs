@@ -58,15 +58,14 @@ namespace Syvara.Tests
             var tree = All(form).OfType<TreeViewEx>().Single();
             tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "M3GM").Nodes[0];
             var view = All(form).OfType<DockLayoutPanel>().Single().ContentPanel.Controls[0];
-            var pressC = typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             System.Func<TabStrip> cameraTab = () => All(form).OfType<TabStrip>().SingleOrDefault(s => s.Text == "Camera");
 
-            pressC.Invoke(view, new object[] { new KeyEventArgs(Keys.C) });
+            ViewsTests.Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.C));
             var first = cameraTab();
             first.Items.Remove(first.Items[0]);
             first.Dispose();
             Assert.Null(cameraTab());
-            pressC.Invoke(view, new object[] { new KeyEventArgs(Keys.C) });
+            ViewsTests.Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.C));
             Assert.NotNull(cameraTab());
             form.Close();
         }

@@ -41,7 +41,7 @@ namespace Syvara.Tests
             return view;
         }
 
-        private static void Call(Control control, Type type, string method, object e)
+        internal static void Call(Control control, Type type, string method, object e)
         {
             type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new[] { e });
         }
