@@ -118,12 +118,22 @@ namespace Syvara.Tests
             var tab = new TabStripItem("Second", second);
             strip.Items.Add(new TabStripItem("First", first));
             strip.Items.Add(tab);
-            using (Show(strip))
+            var field = new TextBox();
+            var fieldStrip = new TabStrip { Dock = DockStyle.Bottom };
+            fieldStrip.Items.Add(new TabStripItem("Field", new Panel { Controls = { field } }));
+            var outside = new TextBox { Dock = DockStyle.Top };
+            using (Show(strip, fieldStrip, outside))
             {
                 Assert.True(first.Visible && !second.Visible);
                 Click(strip, tab, false);
                 Assert.True(tab.IsSelected && second.Visible && !first.Visible);
                 Assert.Equal("Second", strip.Text);
+
+                // Closing the tab that holds the focus moves the focus on, out of the closed tab.
+                field.Focus();
+                Assert.True(field.Focused);
+                fieldStrip.Items.Remove(fieldStrip.Items[0]);
+                Assert.True(outside.Focused);
             }
         }
 

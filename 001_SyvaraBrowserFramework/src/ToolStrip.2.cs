@@ -336,6 +336,11 @@ namespace Syvara.Browser.Framework {
 					else
 						SelectedTab = null;
 				}
+				
+				// Move the focus on before the control leaves the form, as Windows Forms does;
+				// Mono would leave it with the detached control and the keyboard with it.
+				if (TabItem.Control.ContainsFocus)
+					FindForm().SelectNextControl(TabItem.Control, true, true, true, true);
 					
 				TabItem.Control.Parent = null;
 			}
