@@ -194,17 +194,20 @@ namespace Syvara.Tests
         public void DialogFontReadsGlyphBitmapAtGlyphWidth()
         {
             var b = Texture();
-            int part = b.Add(TemplateTag.PSpc, "part", w => { w.Write(new byte[72]); w.Write(1); });
+            int part = b.Add(TemplateTag.PSpc, "part", w => { w.Write(new byte[36]); w.Write((short)4); w.Write((short)4); w.Write(new byte[32]); w.Write(1); });
             b.Add(TemplateTag.PSUI, "psui_syvaraUI", w => { for (int i = 0; i < 0x2C; i++) w.Write(part); });
             int glyphs = b.Add(TemplateTag.TSGA, "g", w => { w.Write(new byte[65 * 20]); foreach (short v in new short[] { 65, 5, 4, 1, 0, 0 }) w.Write(v); w.Write(new byte[8 + 190 * 20]); });
             int font = b.Add(TemplateTag.TSFT, "f", w => { w.Write(new byte[20]); w.Write(glyphs); w.Write(new byte[255 * 4]); w.Write(1); w.Write(new byte[] { 0, 0, 0, 255 }); });
             int family = b.Add(TemplateTag.TSFF, "ff", w => { w.Write(new byte[20]); w.Write(1); w.Write(font); });
             b.Add(TemplateTag.WMDD, "d", w => { w.Write(new byte[276]); w.Write(1); w.Write(new byte[] { 65 }); w.Write(new byte[255]); w.Write((short)1); w.Write(new byte[14]); w.Write((short)20); w.Write((short)20); w.Write(family); w.Write(new byte[10]); w.Write((short)9); });
-            var view = Show(b.Open().GetInstance<WMDDInstance>("d"));
+            var file = b.Open();
+            var view = Show(file.GetInstance<WMDDInstance>("d"));
             view.GetType().GetMethod("Draw").Invoke(view, null);
             var texture = Field(((System.Collections.IDictionary)Field(view, "fonts")).Values.Cast<object>().Single(), "fontTexture");
 
             Assert.Equal(new uint[] { uint.MaxValue, uint.MaxValue, uint.MaxValue, 0, 0 }, ((uint[])Field(texture, "Pixels")).Take(5));
+            // The skin's corner slice lies at the texture's origin and is still a slice.
+            Assert.Equal(new Microsoft.Xna.Framework.Rectangle(0, 0, 4, 4), file.GetInstance<PSpcInstance>("part").Rectangles[0]);
         }
 
         private static int Long(InstanceFileBuilder b, TemplateTag tag, int count, params object[] values)

@@ -175,7 +175,7 @@ namespace Syvara.Browser.Views
 
             for (int i = 0; i < rects.Length; i++)
             {
-                if (rects[i].X != 0 || rects[i].Y != 0)
+                if (rects[i].Right != 0 || rects[i].Bottom != 0)
                 {
                     var d = dest[i];
 

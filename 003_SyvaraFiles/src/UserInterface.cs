@@ -258,7 +258,7 @@ namespace Syvara.Files
                 Rectangle[] rectangles = new Rectangle[9];
                 for (int i = 0; i < rectangles.Length; i++)
                 {
-                    if ((topLeftPoints[i].X != 0) || (topLeftPoints[i].Y != 0))
+                    if ((bottomRightPoints[i].X != 0) || (bottomRightPoints[i].Y != 0))
                     {
                         rectangles[i] = new Rectangle(
                             topLeftPoints[i].X,
