@@ -207,6 +207,15 @@ namespace Syvara.Tests
             Assert.Equal(new uint[] { uint.MaxValue, uint.MaxValue, uint.MaxValue, 0, 0 }, ((uint[])Field(texture, "Pixels")).Take(5));
         }
 
+        [Fact]
+        public void DialogOfAFileWithoutSkinDraws()
+        {
+            var b = new InstanceFileBuilder();
+            b.Add(TemplateTag.WMDD, "d", w => { w.Write(new byte[276]); w.Write(1); w.Write(new byte[256]); w.Write((short)WMDDControlClass.EditBox); w.Write(new byte[34]); });
+            var view = Show(b.Open().Descriptors[0].Instance);
+            view.GetType().GetMethod("Draw").Invoke(view, null);
+        }
+
         private static int Long(InstanceFileBuilder b, TemplateTag tag, int count, params object[] values)
         {
             return b.Add(tag, null, w => { w.Write(new byte[20]); w.Write(count); foreach (object v in values) if (v is float) w.Write((float)v); else w.Write((int)v); });

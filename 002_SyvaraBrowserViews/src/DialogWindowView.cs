@@ -63,7 +63,7 @@ namespace Syvara.Browser.Views
 
         void DrawDialog()
         {
-            if (dialog == null)
+            if (dialog == null || psui == null)
                 return;
 
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
