@@ -216,6 +216,24 @@ namespace Syvara.Tests
             view.GetType().GetMethod("Draw").Invoke(view, null);
         }
 
+        [Fact]
+        public void ViewsShowNothingOnceTheirInstanceIsSetToNull()
+        {
+            var b = Texture();
+            b.Add(TemplateTag.TStr, "s", w => w.Write(new byte[152]));
+            b.Add(TemplateTag.TXMB, "big", w => { w.Write(new byte[20]); w.Write(1); w.Write(1); });
+            b.Add(TemplateTag.PSpc, "part", w => { w.Write(new byte[72]); w.Write(1); });
+            b.Add(TemplateTag.WMDD, "d", w => { w.Write(new byte[276]); w.Write(0); });
+            foreach (var descriptor in b.Open().Descriptors.Skip(1))
+            {
+                var view = Show(descriptor.Instance);
+                view.GetType().GetProperty("Instance").SetValue(view, null);
+                var draw = view.GetType().GetMethod("Draw");
+                if (draw != null)
+                    draw.Invoke(view, null);
+            }
+        }
+
         private static int Long(InstanceFileBuilder b, TemplateTag tag, int count, params object[] values)
         {
             return b.Add(tag, null, w => { w.Write(new byte[20]); w.Write(count); foreach (object v in values) if (v is float) w.Write((float)v); else w.Write((int)v); });

@@ -31,7 +31,7 @@ namespace Syvara.Browser.Views
         protected override void LoadContent()
         {
             base.LoadContent();
-            psui = dialog.File.GetInstance<PSUIInstance>("psui_syvaraUI");
+            psui = dialog == null ? null : dialog.File.GetInstance<PSUIInstance>("psui_syvaraUI");
             if (psui == null)
                 return;
 

@@ -43,6 +43,8 @@ namespace Syvara.Browser.Views
 
             if (fontTexture != null)
                 fontTexture.Dispose();
+
+            fontTexture = null;
         }
 
         protected override void OnDraw()

@@ -47,6 +47,8 @@ namespace Syvara.Browser.Views
 
             if (pspc != null)
                 pspc.Texture.Unload();
+
+            texture = null;
         }
 
         protected override void OnDraw()

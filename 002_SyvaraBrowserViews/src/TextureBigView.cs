@@ -24,6 +24,7 @@ namespace Syvara.Browser.Views
             get { return txmb; }
             set
             {
+                UnloadContent();
                 txmb = (TXMBInstance)value;
                 ReloadContent();
             }

@@ -346,7 +346,7 @@ namespace Syvara.Browser.Views
             set 
             { 
                 instance = (TStrInstance)value;
-                this.Text = instance.Text;
+                this.Text = instance == null ? null : instance.Text;
             }
         }
     }
