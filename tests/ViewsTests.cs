@@ -134,6 +134,8 @@ namespace Syvara.Tests
 
             Assert.Equal(sndd.GetSoundData(), File.ReadAllBytes(path));
             Assert.Contains("1.00 seconds", view.Controls.Cast<Control>().Select(c => c.Text));
+            view.GetType().GetProperty("Instance").SetValue(view, null);
+            ((Button)view.Controls["btnPlay"]).PerformClick();
         }
 
         [Fact]

@@ -73,6 +73,8 @@ namespace Syvara.Browser.Views
 
         private void OnInstanceChanged()
         {
+            btnPlay.Enabled = btnSaveAs.Enabled = sndd != null;
+
             if (sndd == null)
             {
                 tbName.Text = null;
