@@ -303,6 +303,11 @@ namespace Syvara.Tests
                 var grid = Show(pair.Item1).Controls.OfType<DataGridView>().Single();
                 Assert.Equal(pair.Item3, grid.Rows[0].Cells[pair.Item2].FormattedValue);
             }
+
+            // A particle class shown next in the same view hides the object grid.
+            var view = Show(sounds);
+            view.GetType().GetProperty("Instance").SetValue(view, BinaryFilesTests.ReadBina(0x50415254, w => w.Write(new byte[108])));
+            Assert.False(view.Controls.OfType<DataGridView>().Single().Visible);
         }
     }
 }

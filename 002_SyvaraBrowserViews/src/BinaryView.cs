@@ -63,10 +63,8 @@ namespace Syvara.Browser.Views
 				this.objectList.DataSource = new BindingListView<object>(binList, item => true);
 				
 			} else if (instance.ParticleClass != null) {
-				if (leftSplitter.Visible) {
-					leftSplitter.Visible = false;
-					objectList.Visible = false;
-				}
+				leftSplitter.Visible = false;
+				objectList.Visible = false;
 				particleView.Visible = true;
 				particleView.Instance = instance;
 				
