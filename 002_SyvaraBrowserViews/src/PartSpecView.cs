@@ -21,6 +21,7 @@ namespace Syvara.Browser.Views
             get { return pspc; }
             set
             {
+                UnloadContent();
                 pspc = (PSpcInstance)value;
                 ReloadContent();
             }
