@@ -53,6 +53,14 @@ namespace Syvara.Browser.Views
                 }
                 fonts.Clear();
             }
+
+            if (psui != null)
+            {
+                foreach (var part in psui.All)
+                {
+                    part.Texture.Unload();
+                }
+            }
         }
 
         protected override void OnDraw()
