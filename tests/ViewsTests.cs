@@ -134,6 +134,8 @@ namespace Syvara.Tests
 
             Assert.Equal(sndd.GetSoundData(), File.ReadAllBytes(path));
             Assert.Contains("1.00 seconds", view.Controls.Cast<Control>().Select(c => c.Text));
+            view.GetType().GetProperty("Instance").SetValue(view, null);
+            ((Button)view.Controls["btnPlay"]).PerformClick();
         }
 
         [Fact]
@@ -210,6 +212,33 @@ namespace Syvara.Tests
             Assert.Equal(new Microsoft.Xna.Framework.Rectangle(0, 0, 4, 4), file.GetInstance<PSpcInstance>("part").Rectangles[0]);
         }
 
+        [Fact]
+        public void DialogOfAFileWithoutSkinDraws()
+        {
+            var b = new InstanceFileBuilder();
+            b.Add(TemplateTag.WMDD, "d", w => { w.Write(new byte[276]); w.Write(1); w.Write(new byte[256]); w.Write((short)WMDDControlClass.EditBox); w.Write(new byte[34]); });
+            var view = Show(b.Open().Descriptors[0].Instance);
+            view.GetType().GetMethod("Draw").Invoke(view, null);
+        }
+
+        [Fact]
+        public void ViewsShowNothingOnceTheirInstanceIsSetToNull()
+        {
+            var b = Texture();
+            b.Add(TemplateTag.TStr, "s", w => w.Write(new byte[152]));
+            b.Add(TemplateTag.TXMB, "big", w => { w.Write(new byte[20]); w.Write(1); w.Write(1); });
+            b.Add(TemplateTag.PSpc, "part", w => { w.Write(new byte[72]); w.Write(1); });
+            b.Add(TemplateTag.WMDD, "d", w => { w.Write(new byte[276]); w.Write(0); });
+            foreach (var descriptor in b.Open().Descriptors.Skip(1))
+            {
+                var view = Show(descriptor.Instance);
+                view.GetType().GetProperty("Instance").SetValue(view, null);
+                var draw = view.GetType().GetMethod("Draw");
+                if (draw != null)
+                    draw.Invoke(view, null);
+            }
+        }
+
         private static int Long(InstanceFileBuilder b, TemplateTag tag, int count, params object[] values)
         {
             return b.Add(tag, null, w => { w.Write(new byte[20]); w.Write(count); foreach (object v in values) if (v is float) w.Write((float)v); else w.Write((int)v); });
@@ -277,6 +306,11 @@ namespace Syvara.Tests
                 var grid = Show(pair.Item1).Controls.OfType<DataGridView>().Single();
                 Assert.Equal(pair.Item3, grid.Rows[0].Cells[pair.Item2].FormattedValue);
             }
+
+            // A particle class shown next in the same view hides the object grid.
+            var view = Show(sounds);
+            view.GetType().GetProperty("Instance").SetValue(view, BinaryFilesTests.ReadBina(0x50415254, w => w.Write(new byte[108])));
+            Assert.False(view.Controls.OfType<DataGridView>().Single().Visible);
         }
     }
 }

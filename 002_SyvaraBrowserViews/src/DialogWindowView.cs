@@ -31,7 +31,7 @@ namespace Syvara.Browser.Views
         protected override void LoadContent()
         {
             base.LoadContent();
-            psui = dialog.File.GetInstance<PSUIInstance>("psui_syvaraUI");
+            psui = dialog == null ? null : dialog.File.GetInstance<PSUIInstance>("psui_syvaraUI");
             if (psui == null)
                 return;
 
@@ -53,6 +53,14 @@ namespace Syvara.Browser.Views
                 }
                 fonts.Clear();
             }
+
+            if (psui != null)
+            {
+                foreach (var part in psui.All)
+                {
+                    part.Texture.Unload();
+                }
+            }
         }
 
         protected override void OnDraw()
@@ -63,7 +71,7 @@ namespace Syvara.Browser.Views
 
         void DrawDialog()
         {
-            if (dialog == null)
+            if (dialog == null || psui == null)
                 return;
 
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);

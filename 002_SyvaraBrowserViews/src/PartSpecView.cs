@@ -21,6 +21,7 @@ namespace Syvara.Browser.Views
             get { return pspc; }
             set
             {
+                UnloadContent();
                 pspc = (PSpcInstance)value;
                 ReloadContent();
             }
@@ -47,6 +48,8 @@ namespace Syvara.Browser.Views
 
             if (pspc != null)
                 pspc.Texture.Unload();
+
+            texture = null;
         }
 
         protected override void OnDraw()

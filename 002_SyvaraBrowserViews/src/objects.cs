@@ -73,6 +73,8 @@ namespace Syvara.Browser.Views
 
         private void OnInstanceChanged()
         {
+            btnPlay.Enabled = btnSaveAs.Enabled = sndd != null;
+
             if (sndd == null)
             {
                 tbName.Text = null;
@@ -346,7 +348,7 @@ namespace Syvara.Browser.Views
             set 
             { 
                 instance = (TStrInstance)value;
-                this.Text = instance.Text;
+                this.Text = instance == null ? null : instance.Text;
             }
         }
     }
