@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Syvara.Browser.Framework;
 using Syvara.Browser.Framework.Input;
@@ -107,6 +108,11 @@ namespace Syvara.Tests
 
                 Click(menu, file);
                 Assert.False(file.DropDown.Visible);
+
+                // An arrow key on a strip with no item to select selects none, and returns.
+                file.Visible = false;
+                var key = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True(Task.Run(() => key.Invoke(menu, new object[] { new KeyEventArgs(Keys.Right) })).Wait(5000));
             }
         }
 

@@ -994,11 +994,15 @@ namespace Syvara.Browser.Framework
                 }
             }
             ToolStripItem next = (start != null) ? GetNextItem(start, backward) : (Items.Count > 0 ? Items[0] : null);
+            ToolStripItem first = next;
             while (next != null)
             {
                 if (next.Selectable && next.Visible)
                     break;
                 next = GetNextItem(next, backward);
+                // Back at the first item tried: none can be selected
+                if (next == first)
+                    next = null;
             }
             if (next != null)
             {
