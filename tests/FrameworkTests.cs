@@ -89,6 +89,20 @@ namespace Syvara.Tests
                 Click(overflow, split);
                 Assert.False(overflow.Visible);
             }
+
+            // Without the grip and with an item hidden, a strip laid across or down still starts
+            // with its first item and overflows the items that do not fit.
+            foreach (DockStyle dock in new[] { DockStyle.Top, DockStyle.Left })
+            {
+                ToolStrip bare = Strip("One", "Two", "Three", "Four", "Five", "Six");
+                bare.Dock = dock;
+                bare.Items[5].Visible = false;
+                bare.GripVisible = false;
+                bare.Size = new Size(120, 80);
+                bare.PerformLayout();
+                Assert.Equal(1, dock == DockStyle.Top ? bare.Items[0].Bounds.Left : bare.Items[0].Bounds.Top);
+                Assert.NotSame(bare, bare.Items[4].Parent);
+            }
         }
 
         [Fact]

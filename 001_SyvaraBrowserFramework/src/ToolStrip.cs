@@ -158,6 +158,8 @@ namespace Syvara.Browser.Framework
                 // items between passes.
                 Rectangle[] bounds = new Rectangle[strip.Items.Count];
                 int index = 0;
+                // The items follow the grip in the displayed items, if it is shown
+                int first = strip.DisplayedItems.Count;
 
                 // Fill bounds with default values
                 foreach (ToolStripItem item in strip.Items)
@@ -190,18 +192,18 @@ namespace Syvara.Browser.Framework
                     // Calculate a maximum width, reserving room for the overflow button
                     int maxWidth = strip.Width - 12;
 
-                    for (int i = bounds.Length - 1; i > 0; i--)
+                    for (int i = index - 1; i > 0; i--)
                     {
                         // Stop when there's enough room
                         if (bounds[i].Right <= maxWidth)
                             break;
 
                         // Find i in the displayed items, its index could be out of sync 
-                        // because of hidden items
-                        if(i + 1 < strip.DisplayedItems.Count)
+                        // because of the grip
+                        if(i + first < strip.DisplayedItems.Count)
                         {
-                            var item = strip.DisplayedItems[i + 1];
-                            strip.DisplayedItems.RemoveAt(i + 1);
+                            var item = strip.DisplayedItems[i + first];
+                            strip.DisplayedItems.RemoveAt(i + first);
 
                             if(!(item is ToolStripSeparator))
                             {
@@ -212,9 +214,9 @@ namespace Syvara.Browser.Framework
                     }
                 }
 
-                for (int i = 0; i < strip.DisplayedItems.Count - 1; i++)
+                for (int i = 0; i < strip.DisplayedItems.Count - first; i++)
                 {
-                    strip.DisplayedItems[i + 1].SetBounds(LayoutUtils.CenterVertically(bounds[i], proposedSize.Height - 2));
+                    strip.DisplayedItems[i + first].SetBounds(LayoutUtils.CenterVertically(bounds[i], proposedSize.Height - 2));
                 }
 
                 if (strip.OverflowItems.Count > 0 && !(strip is ToolStripDropDown))
@@ -246,6 +248,8 @@ namespace Syvara.Browser.Framework
                 // items between passes.
                 Rectangle[] bounds = new Rectangle[items.Count];
                 int index = 0;
+                // The items follow the grip in the displayed items, if it is shown
+                int first = strip.DisplayedItems.Count;
 
                 // Fill bounds with default values
                 foreach (ToolStripItem item in strip.Items)
@@ -278,18 +282,18 @@ namespace Syvara.Browser.Framework
                     // Calculate a maximum height, reserving room for the overflow button
                     int maxHeight = strip.Height - 12;
 
-                    for (int i = bounds.Length - 1; i > 0; i--)
+                    for (int i = index - 1; i > 0; i--)
                     {
                         // Stop when there's enough room
                         if (bounds[i].Bottom <= maxHeight)
                             break;
 
                         // Find i in the displayed items, its index could be out of sync 
-                        // because of hidden items
-                        if (i + 1 < strip.DisplayedItems.Count)
+                        // because of the grip
+                        if (i + first < strip.DisplayedItems.Count)
                         {
-                            var item = strip.DisplayedItems[i + 1];
-                            strip.DisplayedItems.RemoveAt(i + 1);
+                            var item = strip.DisplayedItems[i + first];
+                            strip.DisplayedItems.RemoveAt(i + first);
 
                             if (!(item is ToolStripSeparator))
                             {
@@ -300,9 +304,9 @@ namespace Syvara.Browser.Framework
                     }
                 }
 
-                for (int i = 0; i < strip.DisplayedItems.Count - 1; i++)
+                for (int i = 0; i < strip.DisplayedItems.Count - first; i++)
                 {
-                    strip.DisplayedItems[i + 1].SetBounds(LayoutUtils.CenterHorizontally(bounds[i], proposedSize.Width - 2));
+                    strip.DisplayedItems[i + first].SetBounds(LayoutUtils.CenterHorizontally(bounds[i], proposedSize.Width - 2));
                 }
 
                 if (strip.OverflowItems.Count > 0 && !(strip is ToolStripDropDown))
