@@ -109,6 +109,7 @@ namespace Syvara.Tests
         public void MenuItemOpensItsDropDownAndClosesItOnSecondPress()
         {
             var file = new ToolStripMenuItem("&File");
+            file.DropDownItems.Add(new ToolStripMenuItem("&Recent") { Visible = false });
             file.DropDownItems.Add(new ToolStripMenuItem("E&xit"));
             var menu = new MenuStrip { Dock = DockStyle.Top };
             menu.Items.Add(file);
@@ -118,7 +119,8 @@ namespace Syvara.Tests
                 Application.DoEvents();
                 Assert.True(file.DropDown.Visible && file.Pressed);
                 Assert.IsAssignableFrom<Form>(file.DropDown.Parent);
-                Assert.True(file.DropDownItems[0].Bounds.Height > 0);
+                // The hidden item leaves no gap: the item after it lies inside the drop-down.
+                Assert.True(file.DropDownItems[1].Bounds.Height > 0 && file.DropDownItems[1].Bounds.Bottom <= file.DropDown.Height);
 
                 Click(menu, file);
                 Assert.False(file.DropDown.Visible);

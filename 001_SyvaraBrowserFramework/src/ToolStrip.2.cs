@@ -163,6 +163,7 @@ namespace Syvara.Browser.Framework {
 			for (int i = 0; i < Items.Count; i++) {
 				
 				ToolStripItem item = Items[i];
+				if (!item.Visible) continue;
 				DisplayedItems.Add(item);
 				
 				Size size = item.Measure(Size.Empty);
