@@ -480,7 +480,7 @@ namespace Syvara.Browser.Framework {
 					text_bounds.Inflate(-1, -padding);
 					
 					// Vertical                
-					if (Image != null) {
+					if (DisplayImage != null) {
 						text_bounds.Y += defaultImageSize.Width + padding;
 						text_bounds.Height -= defaultImageSize.Width + (padding << 1) + 2;
 					}
