@@ -564,7 +564,7 @@ namespace Syvara.Browser.Framework
         }
 
         [Category("Layout")]
-        [DefaultValue(false)]
+        [DefaultValue(true)]
         public bool CanOverflow 
         { 
             get
