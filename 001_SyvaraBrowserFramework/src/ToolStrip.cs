@@ -758,7 +758,7 @@ namespace Syvara.Browser.Framework
             {
                 mouseItem.HandleMouseLeave(e);
             }
-            SetMouseItem(null);
+            mouseItem = null;
         }
 
         // Called by item implementations
