@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Syvara.Browser.Framework;
 using Syvara.Browser.Framework.Input;
@@ -88,12 +89,27 @@ namespace Syvara.Tests
                 Click(overflow, split);
                 Assert.False(overflow.Visible);
             }
+
+            // Without the grip and with an item hidden, a strip laid across or down still starts
+            // with its first item and overflows the items that do not fit.
+            foreach (DockStyle dock in new[] { DockStyle.Top, DockStyle.Left })
+            {
+                ToolStrip bare = Strip("One", "Two", "Three", "Four", "Five", "Six");
+                bare.Dock = dock;
+                bare.Items[5].Visible = false;
+                bare.GripVisible = false;
+                bare.Size = new Size(120, 80);
+                bare.PerformLayout();
+                Assert.Equal(1, dock == DockStyle.Top ? bare.Items[0].Bounds.Left : bare.Items[0].Bounds.Top);
+                Assert.NotSame(bare, bare.Items[4].Parent);
+            }
         }
 
         [Fact]
         public void MenuItemOpensItsDropDownAndClosesItOnSecondPress()
         {
             var file = new ToolStripMenuItem("&File");
+            file.DropDownItems.Add(new ToolStripMenuItem("&Recent") { Visible = false });
             file.DropDownItems.Add(new ToolStripMenuItem("E&xit"));
             var menu = new MenuStrip { Dock = DockStyle.Top };
             menu.Items.Add(file);
@@ -103,10 +119,16 @@ namespace Syvara.Tests
                 Application.DoEvents();
                 Assert.True(file.DropDown.Visible && file.Pressed);
                 Assert.IsAssignableFrom<Form>(file.DropDown.Parent);
-                Assert.True(file.DropDownItems[0].Bounds.Height > 0);
+                // The hidden item leaves no gap: the item after it lies inside the drop-down.
+                Assert.True(file.DropDownItems[1].Bounds.Height > 0 && file.DropDownItems[1].Bounds.Bottom <= file.DropDown.Height);
 
                 Click(menu, file);
                 Assert.False(file.DropDown.Visible);
+
+                // An arrow key on a strip with no item to select selects none, and returns.
+                file.Visible = false;
+                var key = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True(Task.Run(() => key.Invoke(menu, new object[] { new KeyEventArgs(Keys.Right) })).Wait(5000));
             }
         }
 
