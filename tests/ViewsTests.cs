@@ -250,6 +250,24 @@ namespace Syvara.Tests
         }
 
         [Fact]
+        public void RoomWhoseTreeSplitsBesideItDrawsItsFloor()
+        {
+            // A room 0..10 whose tree first splits at x = 20, beside the room, with a node on each side.
+            var b = new InstanceFileBuilder();
+            int rooms = Long(b, TemplateTag.AKVA, 1, new object[] { 0, 5, 0, 0, -1, -1, 0, 0, 0, 0, 0, 0f, 0f, 0f, 0f, 10f, 10f, 10f }.Concat(Enumerable.Repeat((object)0, 11)).ToArray());
+            int[] parts = { Long(b, TemplateTag.PNTA, 1, 0f, 0f, 0f), Long(b, TemplateTag.PLEA, 1, 1f, 0f, 0f, -20f), 0, Long(b, TemplateTag.AGQG, 0), Long(b, TemplateTag.AGQC, 0),
+                0, 0, 0, 0, rooms, 0, 0, Long(b, TemplateTag.AKBP, 3, 0, 1, 2, 0, -1, -1, 0, -1, -1), 0 };
+            b.Add(TemplateTag.AKEV, "level", w => { foreach (int part in parts) w.Write(part); });
+            var view = Show(b.Open().Descriptors[0].Instance);
+            var tree = view.Controls.OfType<TreeView>().Single();
+            tree.SelectedNode = tree.Nodes[0];
+            var level = view.Controls.Cast<Control>().Single(c => c.GetType().Name == "AKEVView");
+            level.GetType().GetMethod("Draw").Invoke(level, null);
+
+            Assert.Equal(5, ((AKVAElement)selected).BnvId);
+        }
+
+        [Fact]
         public void ObjectGridShowsSphereSoundsAndUnnamedTeams()
         {
             var sounds = BinaryFilesTests.ReadBina(0x4F424A43, w =>

@@ -135,6 +135,10 @@ namespace Syvara.Browser.Views.Utils
 
 		void CutPolygon(Vector2[] polygon, AKBPElement node)
 		{
+			// The side of a parent plane that holds no part of the polygon has nothing to cut.
+			if (polygon == null)
+				return;
+
 			Vector2[] front = null;
 			Vector2[] back = null;
 
