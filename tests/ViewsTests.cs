@@ -237,6 +237,31 @@ namespace Syvara.Tests
         }
 
         [Fact]
+        public void SeeThroughQuadsAreDrawnFarthestFirst()
+        {
+            // Two ghost quads ahead: at z = 10 (white once textures are off) and, nearer, at z = 5 (untextured, so blue).
+            var b = new InstanceFileBuilder();
+            int[] parts = {
+                Long(b, TemplateTag.PNTA, 1, 0f, 0f, 0f), Long(b, TemplateTag.PLEA, 2, 0f, 0f, 1f, -10f, 0f, 0f, 1f, -5f), Long(b, TemplateTag.TXCA, 1, 0f, 0f),
+                Long(b, TemplateTag.AGQG, 2, 0, 0, 0, 0, 0, 0, 0, 0, -1, -1, -1, -1, (int)AGQGFlags.Ghost, 0, 0, 0, 0, 0, 0, 0, 0, 0, -1, -1, -1, -1, (int)(AGQGFlags.Ghost | AGQGFlags.NoTexture), 0),
+                Long(b, TemplateTag.AGQC, 0), 0, Long(b, TemplateTag.TXMA, 1, 0), Long(b, TemplateTag.IDXA, 2, 0, 0),
+                // The near quad's node lies behind the far quad's plane, on the camera's side.
+                Long(b, TemplateTag.ABNA, 2, 0, 0, -1, 1, 1, 1, -1, -1), Long(b, TemplateTag.AKVA, 0), 0, 0, 0,
+                Long(b, TemplateTag.OTIT, 1, -1, -1, -1, -1, -1, -1, -1, -1), Long(b, TemplateTag.OTLF, 0), Long(b, TemplateTag.QTNA, 0), Long(b, TemplateTag.IDXA, 0) };
+            int akot = b.Add(TemplateTag.AKOT, null, w => { for (int i = 13; i < 17; i++) w.Write(parts[i]); });
+            b.Add(TemplateTag.AKEV, "level", w => { for (int i = 0; i < 13; i++) w.Write(parts[i]); w.Write(akot); });
+            var view = Show(b.Open().GetInstance<AKEVInstance>("level"));
+            object camera = view.GetType().GetProperty("Camera").GetValue(view);
+            camera.GetType().GetMethod("ResetView").Invoke(camera, null);
+            // T turns textures off, P shows ghosts; each key redraws. The last texture set is the last quad drawn.
+            Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.T));
+            Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.P));
+            var device = (Microsoft.Xna.Framework.Graphics.GraphicsDevice)view.GetType().GetProperty("GraphicsDevice").GetValue(view);
+
+            Assert.Equal(0x50800000u, ((uint[])Field(device.Textures[0], "Pixels"))[0]);
+        }
+
+        [Fact]
         public void RoomOfAFileWithoutLevelFillsThePropertiesWithNo3DView()
         {
             var b = new InstanceFileBuilder();

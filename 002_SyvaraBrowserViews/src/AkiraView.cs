@@ -635,9 +635,10 @@ namespace Syvara.Browser.Views
 
 			bool inFrontOfPlane = plane.DotCoordinate(Camera.Position) >= eps;
 
+			// The far side first, so that nearer quads blend over farther ones.
 			int next = inFrontOfPlane
-				? node.FrontChildIndex
-				: node.BackChildIndex;
+				? node.BackChildIndex
+				: node.FrontChildIndex;
 
 			if (next != -1)
 				DrawBspNode(akev.AlphaBspTree[next], rendered);
@@ -667,8 +668,8 @@ namespace Syvara.Browser.Views
 			}
 
 			next = inFrontOfPlane
-				? node.BackChildIndex
-				: node.FrontChildIndex;
+				? node.FrontChildIndex
+				: node.BackChildIndex;
 
 			if (next != -1)
 				DrawBspNode(akev.AlphaBspTree[next], rendered);
