@@ -165,13 +165,13 @@ namespace Syvara.Tests
             return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        // A model "m" of one triangle, 8 wide and 6 high; returns its reference.
-        internal static int Model(InstanceFileBuilder b)
+        // A model "m" of one triangle, 8 wide and 6 high, with the given texture; returns its reference.
+        internal static int Model(InstanceFileBuilder b, int texture = 0)
         {
             int p = b.Add(TemplateTag.PNTA, "p", w => { w.Write(new byte[20]); w.Write(3); foreach (float f in new[] { 0f, 0, 0, 8, 0, 0, 8, 6, 0 }) w.Write(f); });
             int t = b.Add(TemplateTag.TXCA, "t", w => { w.Write(new byte[20]); w.Write(3); w.Write(new byte[24]); });
             int s = b.Add(TemplateTag.IDXA, "s", w => { w.Write(new byte[20]); w.Write(3); w.Write(int.MinValue); w.Write(1); w.Write(2); });
-            return b.Add(TemplateTag.M3GM, "m", w => { w.Write(p); w.Write(0); w.Write(t); w.Write(s); w.Write(0L); w.Write(0); });
+            return b.Add(TemplateTag.M3GM, "m", w => { w.Write(p); w.Write(0); w.Write(t); w.Write(s); w.Write(0L); w.Write(texture); });
         }
 
         [Fact]
@@ -188,6 +188,20 @@ namespace Syvara.Tests
                 Assert.Equal(new Microsoft.Xna.Framework.Vector3(4, 3, 0), camera.GetType().GetProperty("Position").GetValue(camera));
                 Assert.Equal(15f, (float)camera.GetType().GetProperty("Orbit").GetValue(camera), 3);
             }
+        }
+
+        [Fact]
+        public void ModelWithAlphaTextureIsDrawnBlended()
+        {
+            var b = new InstanceFileBuilder();
+            b.Raw.Write((short)0x7FFF);
+            int glass = b.Add(TemplateTag.TXMP, "glass", w => { w.Write(0); w.Write((short)1); w.Write((short)1); w.Write((int)TXMPFormat.TEXTURE_ARGB4444); w.Write(0L); w.Write(0); });
+            Model(b, glass);
+            var view = Show(b.Open().GetInstance<M3GMInstance>("m"));
+            view.GetType().GetMethod("Draw").Invoke(view, null);
+            var device = (Microsoft.Xna.Framework.Graphics.GraphicsDevice)view.GetType().GetProperty("GraphicsDevice").GetValue(view);
+
+            Assert.Same(Microsoft.Xna.Framework.Graphics.BlendState.NonPremultiplied, device.BlendState);
         }
 
         [Fact]

@@ -32,7 +32,7 @@ namespace Syvara.Browser.Views.Xna
                 effect.CurrentTechnique = effect.NormalTextureEnvMapTechnique;
             }
 
-            device.BlendState = BlendState.Opaque;
+            device.BlendState = Transparent ? BlendState.NonPremultiplied : BlendState.Opaque;
 
 			effect.Texture0 = Texture;
             effect.Texture1 = EnvTexture;
