@@ -205,6 +205,21 @@ namespace Syvara.Tests
         }
 
         [Fact]
+        public void RightDragMovesTheCameraAgainstTheMouse()
+        {
+            var b = new InstanceFileBuilder();
+            Model(b);
+            var view = Show(b.Open().GetInstance<M3GMInstance>("m"));
+            object camera = view.GetType().GetProperty("Camera").GetValue(view);
+            camera.GetType().GetMethod("ResetView").Invoke(camera, null);
+            // Looking along +Z, 8 pixels right and 8 down move the camera 2 to its left (+X) and 2 up.
+            Call(view, typeof(Control), "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 100, 100, 0));
+            Call(view, typeof(Control), "OnMouseMove", new MouseEventArgs(MouseButtons.Right, 0, 108, 108, 0));
+
+            Assert.Equal(new Microsoft.Xna.Framework.Vector3(2, 2, 0), camera.GetType().GetProperty("Position").GetValue(camera));
+        }
+
+        [Fact]
         public void DialogFontReadsGlyphBitmapAtGlyphWidth()
         {
             var b = Texture();

@@ -397,7 +397,7 @@ namespace Syvara.Browser.Views.Xna
 		{
 			// The axis is perpendicular to both the view direction and the sideways axis used by
 			// MoveRight.
-			Position += distance * Vector3.Normalize(Vector3.Cross(Direction, Vector3.Cross(Direction, Vector3.UnitY)));
+			Position += distance * Vector3.Normalize(Vector3.Cross(Vector3.Cross(Direction, Vector3.UnitY), Direction));
 		}
 
 		public void MoveDown(float distance)

@@ -261,7 +261,7 @@ namespace Syvara.Browser.Views.Xna
             camera.ResetView();
             camera.RotateLeftRight(180);
             camera.MoveBackward(20);
-            camera.MoveDown(9);
+            camera.MoveUp(9);
 
             this.positionDeclaration = new VertexDeclaration(
                 new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0)
