@@ -1095,7 +1095,7 @@ namespace Syvara.Browser.Views.Xna
 
             for (int i = 0; i < latitude - 1; i++)
             {
-                float phi = i * MathHelper.Pi / latitude;
+                float phi = (i + 1) * MathHelper.Pi / latitude;
 
                 for (int j = 0; j < longitude; j++)
                 {
@@ -1124,10 +1124,9 @@ namespace Syvara.Browser.Views.Xna
                 indices.Add(0);
                 for (int j = 0; j < latitude - 1; j++)
                 {
+                    // Each ring point ends one segment and starts the next.
                     indices.Add(2 + j * longitude + i);
-
-                    if (j < latitude - 2)
-                        indices.Add(2 + (j + 1) * longitude + i);
+                    indices.Add(2 + j * longitude + i);
                 }
                 indices.Add(1);
             }
