@@ -43,6 +43,9 @@ namespace Syvara.Browser.Views
 			set
 			{
                 akva = value as AKVAInstance;
+                // The level is looked up again from the new rooms' file at the next selection.
+                if (akevView != null)
+                    akevView.Instance = null;
 				UpdateView();
 			}
 		}
