@@ -32,8 +32,8 @@ namespace Syvara.Browser.Views.Xna
 					return;
 				}
 
-				// Unsubscribes from the old camera before the field changes, so it no longer
-				// starts this panel's timer.
+				// Unsubscribes from the old camera before the field changes, so it no longer starts
+				// this panel's timer, and stops a refresh it left pending (the new camera may be null).
 				OnCameraChanging();
 				camera = value;
 				OnCameraChanged();
@@ -48,6 +48,7 @@ namespace Syvara.Browser.Views.Xna
 			}
 
 			camera.CameraChanged -= camera_CameraChanged;
+			timer.Stop();
 		}
 
 		void OnCameraChanged()
