@@ -22,9 +22,10 @@ namespace Syvara.Browser.Views
             foreach (var part in ofga.Parts)
             {
                 if ((part.GeometryFlags & AGQGFlags.Invisible) == 0)
+                {
                     LoadGeometry(part.Geometry);
-
-                shownBounds = BoundingSphere.CreateMerged(shownBounds, BoundingSphere.CreateFromBoundingBox(part.Geometry.Points.BoundingBox));
+                    shownBounds = BoundingSphere.CreateMerged(shownBounds, BoundingSphere.CreateFromBoundingBox(part.Geometry.Points.BoundingBox));
+                }
             }
 
             Camera.Position = shownBounds.Center;
