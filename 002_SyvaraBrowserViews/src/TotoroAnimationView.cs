@@ -38,6 +38,7 @@ namespace Syvara.Browser.Views
                     oncc = (ONCCInstance)descriptor.Instance;
                     if (oncc != null && oncc.Variant.VariantName == "Konoko")
                         break;
+                    oncc = null;
                 }
                 if (oncc == null && konokos.Count > 0)
                     oncc = (ONCCInstance)konokos[0].Instance;
