@@ -453,7 +453,7 @@ namespace Syvara.Browser.Views.Xna
 		public Matrix[] Animation
 		{
 			get { return animation; }
-			set { animation = value; }
+			set { animation = value; ++version; }
 		}
 
 		int frame = 0;
