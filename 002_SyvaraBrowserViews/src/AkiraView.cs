@@ -460,6 +460,15 @@ namespace Syvara.Browser.Views
 			if (skyBoxVertexBuffer != null)
 				skyBoxVertexBuffer.Dispose();
 
+			if (objects != null)
+			{
+				foreach (Model model in objects)
+				{
+					model.vertexBuffer.Dispose();
+					model.indexBuffer.Dispose();
+				}
+			}
+
 			if (worldTextures != null)
 			{
 				foreach (TXMPInstance texture in worldTextures)
