@@ -329,6 +329,8 @@ namespace Syvara.Browser.Views.Xna
 
                 if (this.timer != null)
                     this.timer.Dispose();
+
+                this.fullScreenWindow.Dispose();
             }
 
             base.Dispose(disposing);
@@ -761,7 +763,7 @@ namespace Syvara.Browser.Views.Xna
             this.startX = e.X;
             this.startY = e.Y;
 
-            if (this.timer != null || !this.timer.Enabled)
+            if (this.timer != null && !this.timer.Enabled)
                 Draw();
         }
 
