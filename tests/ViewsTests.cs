@@ -167,13 +167,13 @@ namespace Syvara.Tests
             return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        // A model "m" of one triangle, 8 wide and 6 high; returns its reference.
-        internal static int Model(InstanceFileBuilder b)
+        // A model "m" of one triangle, 8 wide and 6 high, with the given texture; returns its reference.
+        internal static int Model(InstanceFileBuilder b, int texture = 0)
         {
             int p = b.Add(TemplateTag.PNTA, "p", w => { w.Write(new byte[20]); w.Write(3); foreach (float f in new[] { 0f, 0, 0, 8, 0, 0, 8, 6, 0 }) w.Write(f); });
             int t = b.Add(TemplateTag.TXCA, "t", w => { w.Write(new byte[20]); w.Write(3); w.Write(new byte[24]); });
             int s = b.Add(TemplateTag.IDXA, "s", w => { w.Write(new byte[20]); w.Write(3); w.Write(int.MinValue); w.Write(1); w.Write(2); });
-            return b.Add(TemplateTag.M3GM, "m", w => { w.Write(p); w.Write(0); w.Write(t); w.Write(s); w.Write(0L); w.Write(0); });
+            return b.Add(TemplateTag.M3GM, "m", w => { w.Write(p); w.Write(0); w.Write(t); w.Write(s); w.Write(0L); w.Write(texture); });
         }
 
         [Fact]
@@ -190,6 +190,35 @@ namespace Syvara.Tests
                 Assert.Equal(new Microsoft.Xna.Framework.Vector3(4, 3, 0), camera.GetType().GetProperty("Position").GetValue(camera));
                 Assert.Equal(15f, (float)camera.GetType().GetProperty("Orbit").GetValue(camera), 3);
             }
+        }
+
+        [Fact]
+        public void ModelWithAlphaTextureIsDrawnBlended()
+        {
+            var b = new InstanceFileBuilder();
+            b.Raw.Write((short)0x7FFF);
+            int glass = b.Add(TemplateTag.TXMP, "glass", w => { w.Write(0); w.Write((short)1); w.Write((short)1); w.Write((int)TXMPFormat.TEXTURE_ARGB4444); w.Write(0L); w.Write(0); });
+            Model(b, glass);
+            var view = Show(b.Open().GetInstance<M3GMInstance>("m"));
+            view.GetType().GetMethod("Draw").Invoke(view, null);
+            var device = (Microsoft.Xna.Framework.Graphics.GraphicsDevice)view.GetType().GetProperty("GraphicsDevice").GetValue(view);
+
+            Assert.Same(Microsoft.Xna.Framework.Graphics.BlendState.NonPremultiplied, device.BlendState);
+        }
+
+        [Fact]
+        public void RightDragMovesTheCameraAgainstTheMouse()
+        {
+            var b = new InstanceFileBuilder();
+            Model(b);
+            var view = Show(b.Open().GetInstance<M3GMInstance>("m"));
+            object camera = view.GetType().GetProperty("Camera").GetValue(view);
+            camera.GetType().GetMethod("ResetView").Invoke(camera, null);
+            // Looking along +Z, 8 pixels right and 8 down move the camera 2 to its left (+X) and 2 up.
+            Call(view, typeof(Control), "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 100, 100, 0));
+            Call(view, typeof(Control), "OnMouseMove", new MouseEventArgs(MouseButtons.Right, 0, 108, 108, 0));
+
+            Assert.Equal(new Microsoft.Xna.Framework.Vector3(2, 2, 0), camera.GetType().GetProperty("Position").GetValue(camera));
         }
 
         [Fact]
@@ -269,6 +298,31 @@ namespace Syvara.Tests
         }
 
         [Fact]
+        public void SeeThroughQuadsAreDrawnFarthestFirst()
+        {
+            // Two ghost quads ahead: at z = 10 (white once textures are off) and, nearer, at z = 5 (untextured, so blue).
+            var b = new InstanceFileBuilder();
+            int[] parts = {
+                Long(b, TemplateTag.PNTA, 1, 0f, 0f, 0f), Long(b, TemplateTag.PLEA, 2, 0f, 0f, 1f, -10f, 0f, 0f, 1f, -5f), Long(b, TemplateTag.TXCA, 1, 0f, 0f),
+                Long(b, TemplateTag.AGQG, 2, 0, 0, 0, 0, 0, 0, 0, 0, -1, -1, -1, -1, (int)AGQGFlags.Ghost, 0, 0, 0, 0, 0, 0, 0, 0, 0, -1, -1, -1, -1, (int)(AGQGFlags.Ghost | AGQGFlags.NoTexture), 0),
+                Long(b, TemplateTag.AGQC, 0), 0, Long(b, TemplateTag.TXMA, 1, 0), Long(b, TemplateTag.IDXA, 2, 0, 0),
+                // The near quad's node lies behind the far quad's plane, on the camera's side.
+                Long(b, TemplateTag.ABNA, 2, 0, 0, -1, 1, 1, 1, -1, -1), Long(b, TemplateTag.AKVA, 0), 0, 0, 0,
+                Long(b, TemplateTag.OTIT, 1, -1, -1, -1, -1, -1, -1, -1, -1), Long(b, TemplateTag.OTLF, 0), Long(b, TemplateTag.QTNA, 0), Long(b, TemplateTag.IDXA, 0) };
+            int akot = b.Add(TemplateTag.AKOT, null, w => { for (int i = 13; i < 17; i++) w.Write(parts[i]); });
+            b.Add(TemplateTag.AKEV, "level", w => { for (int i = 0; i < 13; i++) w.Write(parts[i]); w.Write(akot); });
+            var view = Show(b.Open().GetInstance<AKEVInstance>("level"));
+            object camera = view.GetType().GetProperty("Camera").GetValue(view);
+            camera.GetType().GetMethod("ResetView").Invoke(camera, null);
+            // T turns textures off, P shows ghosts; each key redraws. The last texture set is the last quad drawn.
+            Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.T));
+            Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.P));
+            var device = (Microsoft.Xna.Framework.Graphics.GraphicsDevice)view.GetType().GetProperty("GraphicsDevice").GetValue(view);
+
+            Assert.Equal(0x50800000u, ((uint[])Field(device.Textures[0], "Pixels"))[0]);
+        }
+
+        [Fact]
         public void RoomOfAFileWithoutLevelFillsThePropertiesWithNo3DView()
         {
             var b = new InstanceFileBuilder();
@@ -279,6 +333,24 @@ namespace Syvara.Tests
 
             Assert.Equal(5, ((AKVAElement)selected).BnvId);
             Assert.DoesNotContain("AKEVView", view.Controls.Cast<Control>().Select(c => c.GetType().Name));
+        }
+
+        [Fact]
+        public void RoomWhoseTreeSplitsBesideItDrawsItsFloor()
+        {
+            // A room 0..10 whose tree first splits at x = 20, beside the room, with a node on each side.
+            var b = new InstanceFileBuilder();
+            int rooms = Long(b, TemplateTag.AKVA, 1, new object[] { 0, 5, 0, 0, -1, -1, 0, 0, 0, 0, 0, 0f, 0f, 0f, 0f, 10f, 10f, 10f }.Concat(Enumerable.Repeat((object)0, 11)).ToArray());
+            int[] parts = { Long(b, TemplateTag.PNTA, 1, 0f, 0f, 0f), Long(b, TemplateTag.PLEA, 1, 1f, 0f, 0f, -20f), 0, Long(b, TemplateTag.AGQG, 0), Long(b, TemplateTag.AGQC, 0),
+                0, 0, 0, 0, rooms, 0, 0, Long(b, TemplateTag.AKBP, 3, 0, 1, 2, 0, -1, -1, 0, -1, -1), 0 };
+            b.Add(TemplateTag.AKEV, "level", w => { foreach (int part in parts) w.Write(part); });
+            var view = Show(b.Open().Descriptors[0].Instance);
+            var tree = view.Controls.OfType<TreeView>().Single();
+            tree.SelectedNode = tree.Nodes[0];
+            var level = view.Controls.Cast<Control>().Single(c => c.GetType().Name == "AKEVView");
+            level.GetType().GetMethod("Draw").Invoke(level, null);
+
+            Assert.Equal(5, ((AKVAElement)selected).BnvId);
         }
 
         [Fact]

@@ -261,7 +261,7 @@ namespace Syvara.Browser.Views.Xna
             camera.ResetView();
             camera.RotateLeftRight(180);
             camera.MoveBackward(20);
-            camera.MoveDown(9);
+            camera.MoveUp(9);
 
             this.positionDeclaration = new VertexDeclaration(
                 new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0)
@@ -329,6 +329,8 @@ namespace Syvara.Browser.Views.Xna
 
                 if (this.timer != null)
                     this.timer.Dispose();
+
+                this.fullScreenWindow.Dispose();
             }
 
             base.Dispose(disposing);
@@ -761,7 +763,7 @@ namespace Syvara.Browser.Views.Xna
             this.startX = e.X;
             this.startY = e.Y;
 
-            if (this.timer != null || !this.timer.Enabled)
+            if (this.timer != null && !this.timer.Enabled)
                 Draw();
         }
 
@@ -1095,7 +1097,7 @@ namespace Syvara.Browser.Views.Xna
 
             for (int i = 0; i < latitude - 1; i++)
             {
-                float phi = i * MathHelper.Pi / latitude;
+                float phi = (i + 1) * MathHelper.Pi / latitude;
 
                 for (int j = 0; j < longitude; j++)
                 {
@@ -1124,10 +1126,9 @@ namespace Syvara.Browser.Views.Xna
                 indices.Add(0);
                 for (int j = 0; j < latitude - 1; j++)
                 {
+                    // Each ring point ends one segment and starts the next.
                     indices.Add(2 + j * longitude + i);
-
-                    if (j < latitude - 2)
-                        indices.Add(2 + (j + 1) * longitude + i);
+                    indices.Add(2 + j * longitude + i);
                 }
                 indices.Add(1);
             }
