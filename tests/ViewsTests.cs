@@ -273,24 +273,30 @@ namespace Syvara.Tests
             return b.Add(tag, null, w => { w.Write(new byte[20]); w.Write(count); foreach (object v in values) if (v is float) w.Write((float)v); else w.Write((int)v); });
         }
 
+        // Shows a level "level" of the given thirteen parts and an empty octree, with its camera reset.
+        private Control ShowLevel(InstanceFileBuilder b, params int[] parts)
+        {
+            int[] octree = { Long(b, TemplateTag.OTIT, 1, -1, -1, -1, -1, -1, -1, -1, -1), Long(b, TemplateTag.OTLF, 0), Long(b, TemplateTag.QTNA, 0), Long(b, TemplateTag.IDXA, 0) };
+            int akot = b.Add(TemplateTag.AKOT, null, w => { foreach (int part in octree) w.Write(part); });
+            b.Add(TemplateTag.AKEV, "level", w => { foreach (int part in parts) w.Write(part); w.Write(akot); });
+            var view = Show(b.Open().GetInstance<AKEVInstance>("level"));
+            object camera = view.GetType().GetProperty("Camera").GetValue(view);
+            camera.GetType().GetMethod("ResetView").Invoke(camera, null);
+            return view;
+        }
+
         [Fact]
         public void ClickPicksTheTriangleUnderTheMouseAndShowsWhereItHit()
         {
             // A triangle at z = 10 straight ahead, and a square at z = 5 that is nearer but beside the line of sight.
             var b = new InstanceFileBuilder();
-            int[] parts = {
+            var view = ShowLevel(b,
                 Long(b, TemplateTag.PNTA, 7, -5f, -5f, 10f, 5f, -5f, 10f, 0f, 5f, 10f, 20f, 0f, 5f, 30f, 0f, 5f, 30f, 10f, 5f, 20f, 10f, 5f),
                 Long(b, TemplateTag.PLEA, 2, 0f, 0f, 1f, -10f, 0f, 0f, 1f, -5f),
                 Long(b, TemplateTag.TXCA, 1, 0f, 0f),
                 Long(b, TemplateTag.AGQG, 2, 0, 1, 2, 2, 0, 0, 0, 0, -1, -1, -1, -1, (int)AGQGFlags.Triangle, 0, 3, 4, 5, 6, 0, 0, 0, 0, -1, -1, -1, -1, 0, 0),
                 Long(b, TemplateTag.AGQC, 2, 0, -5f, -5f, 10f, 5f, 5f, 10f, 1, 20f, 0f, 5f, 30f, 10f, 5f), 0,
-                Long(b, TemplateTag.TXMA, 1, 0), Long(b, TemplateTag.IDXA, 2, 0, 0), Long(b, TemplateTag.ABNA, 0), Long(b, TemplateTag.AKVA, 0), 0, 0, 0,
-                Long(b, TemplateTag.OTIT, 1, -1, -1, -1, -1, -1, -1, -1, -1), Long(b, TemplateTag.OTLF, 0), Long(b, TemplateTag.QTNA, 0), Long(b, TemplateTag.IDXA, 0) };
-            int akot = b.Add(TemplateTag.AKOT, null, w => { for (int i = 13; i < 17; i++) w.Write(parts[i]); });
-            b.Add(TemplateTag.AKEV, "level", w => { for (int i = 0; i < 13; i++) w.Write(parts[i]); w.Write(akot); });
-            var view = Show(b.Open().GetInstance<AKEVInstance>("level"));
-            object camera = view.GetType().GetProperty("Camera").GetValue(view);
-            camera.GetType().GetMethod("ResetView").Invoke(camera, null);
+                Long(b, TemplateTag.TXMA, 1, 0), Long(b, TemplateTag.IDXA, 2, 0, 0), Long(b, TemplateTag.ABNA, 0), Long(b, TemplateTag.AKVA, 0), 0, 0, 0);
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 160, 120, 0) });
 
             Assert.Equal(0, selected.GetType().GetProperty("Index").GetValue(selected));
@@ -302,18 +308,12 @@ namespace Syvara.Tests
         {
             // Two ghost quads ahead: at z = 10 (white once textures are off) and, nearer, at z = 5 (untextured, so blue).
             var b = new InstanceFileBuilder();
-            int[] parts = {
+            var view = ShowLevel(b,
                 Long(b, TemplateTag.PNTA, 1, 0f, 0f, 0f), Long(b, TemplateTag.PLEA, 2, 0f, 0f, 1f, -10f, 0f, 0f, 1f, -5f), Long(b, TemplateTag.TXCA, 1, 0f, 0f),
                 Long(b, TemplateTag.AGQG, 2, 0, 0, 0, 0, 0, 0, 0, 0, -1, -1, -1, -1, (int)AGQGFlags.Ghost, 0, 0, 0, 0, 0, 0, 0, 0, 0, -1, -1, -1, -1, (int)(AGQGFlags.Ghost | AGQGFlags.NoTexture), 0),
                 Long(b, TemplateTag.AGQC, 0), 0, Long(b, TemplateTag.TXMA, 1, 0), Long(b, TemplateTag.IDXA, 2, 0, 0),
                 // The near quad's node lies behind the far quad's plane, on the camera's side.
-                Long(b, TemplateTag.ABNA, 2, 0, 0, -1, 1, 1, 1, -1, -1), Long(b, TemplateTag.AKVA, 0), 0, 0, 0,
-                Long(b, TemplateTag.OTIT, 1, -1, -1, -1, -1, -1, -1, -1, -1), Long(b, TemplateTag.OTLF, 0), Long(b, TemplateTag.QTNA, 0), Long(b, TemplateTag.IDXA, 0) };
-            int akot = b.Add(TemplateTag.AKOT, null, w => { for (int i = 13; i < 17; i++) w.Write(parts[i]); });
-            b.Add(TemplateTag.AKEV, "level", w => { for (int i = 0; i < 13; i++) w.Write(parts[i]); w.Write(akot); });
-            var view = Show(b.Open().GetInstance<AKEVInstance>("level"));
-            object camera = view.GetType().GetProperty("Camera").GetValue(view);
-            camera.GetType().GetMethod("ResetView").Invoke(camera, null);
+                Long(b, TemplateTag.ABNA, 2, 0, 0, -1, 1, 1, 1, -1, -1), Long(b, TemplateTag.AKVA, 0), 0, 0, 0);
             // T turns textures off, P shows ghosts; each key redraws. The last texture set is the last quad drawn.
             Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.T));
             Call(view, typeof(Control), "OnKeyDown", new KeyEventArgs(Keys.P));
