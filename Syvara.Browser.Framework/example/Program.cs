@@ -1,4 +1,4 @@
-// The framework's jobs the main window does not use: a tool bar (split and drop-down buttons,
+// Shows the parts of the framework that the main window does not use: a tool bar (split and drop-down buttons,
 // overflow), a context menu, the themed controls, and strips that float and dock again.
 using System;
 using System.Drawing;
