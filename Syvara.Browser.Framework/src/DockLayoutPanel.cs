@@ -384,19 +384,19 @@ namespace Syvara.Browser.Framework
 			Control control = e.Control;
 			if (control == content)
 			{
-				DockPanelBand band;
+				DockPanelBand fillBand;
 
-				band = new DockPanelBand();
-				fillp.Bands.Add(band);
-				band.Items.Add(new DockPanelItem(control, 300));
+				fillBand = new DockPanelBand();
+				fillp.Bands.Add(fillBand);
+				fillBand.Items.Add(new DockPanelItem(control, 300));
 				return;
 			}
 
-			DockPanelBand item;
+			DockPanelBand band;
 
-			item = ItemFromControl(control);
+			band = BandFromControl(control);
 
-			if (item == null)
+			if (band == null)
 			{
 				DockPanelTarget target = null;
 				if (control is TabStrip)
@@ -410,37 +410,37 @@ namespace Syvara.Browser.Framework
 
 				if (target.Bands.Count > 0)
 				{
-					item = target.Bands[target.Bands.Count - 1];
-					if (Stretch(item))
-						item = null;
+					band = target.Bands[target.Bands.Count - 1];
+					if (Stretch(band))
+						band = null;
 				}
 
-				if (item != null)
+				if (band != null)
 				{
-					if (item.IsResizable != (control is TabStrip))
+					if (band.IsResizable != (control is TabStrip))
 					{
-						item = null;
+						band = null;
 					}
 				}
 
-				if (item == null)
+				if (band == null)
 				{
-					item = new DockPanelBand();
-					target.Bands.Add(item);
+					band = new DockPanelBand();
+					target.Bands.Add(band);
 				}
 
 
-				int row = 0;
-				if (item.Items.Count != 0)
+				int rowOffset = 0;
+				if (band.Items.Count != 0)
 				{
-					Rectangle banditemrect = Last(item.Items).Bounds;
+					Rectangle banditemrect = Last(band.Items).Bounds;
 					if (target.IsHorizontal)
-						row = banditemrect.Right + 1;
+						rowOffset = banditemrect.Right + 1;
 					else
-						row = banditemrect.Bottom + 1;
+						rowOffset = banditemrect.Bottom + 1;
 				}
 
-				AddControl(control, target, item, row);
+				AddControl(control, target, band, rowOffset);
 			}
 		}
 
@@ -448,27 +448,27 @@ namespace Syvara.Browser.Framework
 		{
 			base.OnControlRemoved(e);
 
-			DockPanelBand item = ItemFromControl(e.Control);
-			if (item != null)
-				RemoveControl(e.Control, item);
+			DockPanelBand band = BandFromControl(e.Control);
+			if (band != null)
+				RemoveControl(e.Control, band);
 
 			PerformLayout();
 		}
 
-		private void RemoveControl(Control control, DockPanelBand item)
+		private void RemoveControl(Control control, DockPanelBand band)
 		{
-			int index = item.Items.FindIndex(delegate(DockPanelItem x) { return x.Control == control; });
-			item.Items.RemoveAt(index);
-			if (item.Items.Count == 0)
+			int index = band.Items.FindIndex(delegate(DockPanelItem x) { return x.Control == control; });
+			band.Items.RemoveAt(index);
+			if (band.Items.Count == 0)
 			{
 				foreach (DockPanelTarget target in panels)
 				{
-					target.Bands.Remove(item);
+					target.Bands.Remove(band);
 				}
 			}
 		}
 
-		private DockPanelBand ItemFromControl(Control control)
+		private DockPanelBand BandFromControl(Control control)
 		{
 			foreach (DockPanelTarget target in panels)
 				foreach (DockPanelBand band in target.Bands)
@@ -481,15 +481,15 @@ namespace Syvara.Browser.Framework
 			return null;
 		}
 
-		private void AddControl(Control control, DockPanelTarget panel, DockPanelBand item, int rowOffset)
+		private void AddControl(Control control, DockPanelTarget panel, DockPanelBand band, int rowOffset)
 		{
-			int index = item.Items.Count;
+			int index = band.Items.Count;
 			if (panel.IsHorizontal)
 			{
-				Point point = new Point(rowOffset, item.Bounds.Y);
+				Point point = new Point(rowOffset, band.Bounds.Y);
 				for (int i = 0; i < index; i++)
 				{
-					if (rowOffset < item.Items[i].Control.Left)
+					if (rowOffset < band.Items[i].Control.Left)
 					{
 						index = i;
 						break;
@@ -498,10 +498,10 @@ namespace Syvara.Browser.Framework
 			}
 			else
 			{
-				Point point = new Point(item.Bounds.X, rowOffset);
+				Point point = new Point(band.Bounds.X, rowOffset);
 				for (int i = 0; i < index; i++)
 				{
-					if (rowOffset < item.Items[i].Top)
+					if (rowOffset < band.Items[i].Top)
 					{
 						index = i;
 						break;
@@ -509,18 +509,18 @@ namespace Syvara.Browser.Framework
 				}
 			}
 
-			item.Items.Insert(index, new DockPanelItem(control, 300));
+			band.Items.Insert(index, new DockPanelItem(control, 300));
 			if (control is TabStrip)
 			{
-				if (item.Items.Count == 1 && item.Size == 0)
+				if (band.Items.Count == 1 && band.Size == 0)
 				{
 					if (panel.IsHorizontal)
 					{
-						item.Size = 300;
+						band.Size = 300;
 					}
 					else
 					{
-						item.Size = 300;
+						band.Size = 300;
 					}
 				}
 			}
@@ -528,22 +528,22 @@ namespace Syvara.Browser.Framework
 			PerformLayout();
 		}
 
-		private bool CanAddControl(DockPanelTarget panel, DockPanelBand item, Control control)
+		private bool CanAddControl(DockPanelTarget panel, DockPanelBand band, Control control)
 		{
 			if (control is TabStrip)
-				return item.IsResizable;
+				return band.IsResizable;
 
 			ToolStrip toolStrip = control as ToolStrip;
 			if (toolStrip != null)
 			{
-				if (Stretch(item) || toolStrip.Stretch && item.Items.Count > 0 || item.IsResizable)
+				if (Stretch(band) || toolStrip.Stretch && band.Items.Count > 0 || band.IsResizable)
 					return false;
 			}
 
 			if (panel.IsHorizontal)
 			{
-				int width = item.Bounds.Width;
-				foreach (DockPanelItem subitem in item.Items)
+				int width = band.Bounds.Width;
+				foreach (DockPanelItem subitem in band.Items)
 				{
 					width -= subitem.MinimumSize.Width;
 				}
@@ -552,8 +552,8 @@ namespace Syvara.Browser.Framework
 			}
 			else
 			{
-				int height = item.Bounds.Height;
-				foreach (DockPanelItem subitem in item.Items)
+				int height = band.Bounds.Height;
+				foreach (DockPanelItem subitem in band.Items)
 				{
 					height -= subitem.MinimumSize.Height;
 				}
@@ -567,12 +567,12 @@ namespace Syvara.Browser.Framework
 			return list[list.Count - 1];
 		}
 
-		private static bool Stretch(DockPanelBand item)
+		private static bool Stretch(DockPanelBand band)
 		{
-			if (item.Items.Count == 0)
+			if (band.Items.Count == 0)
 				return false;
 
-			ToolStrip toolStrip = item.Items[0].Control as ToolStrip;
+			ToolStrip toolStrip = band.Items[0].Control as ToolStrip;
 			if (toolStrip == null)
 				return true;
 
