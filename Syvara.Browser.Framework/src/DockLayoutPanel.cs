@@ -486,7 +486,6 @@ namespace Syvara.Browser.Framework
 			int index = band.Items.Count;
 			if (panel.IsHorizontal)
 			{
-				Point point = new Point(rowOffset, band.Bounds.Y);
 				for (int i = 0; i < index; i++)
 				{
 					if (rowOffset < band.Items[i].Control.Left)
@@ -498,7 +497,6 @@ namespace Syvara.Browser.Framework
 			}
 			else
 			{
-				Point point = new Point(band.Bounds.X, rowOffset);
 				for (int i = 0; i < index; i++)
 				{
 					if (rowOffset < band.Items[i].Top)
