@@ -229,72 +229,72 @@ namespace Syvara.Browser.Framework
 			return rc.Height;
 		}
 
-		private static int LayoutVertical(DockPanelBand item, Rectangle rc, Size availableSize, bool left)
+		private static int LayoutVertical(DockPanelBand band, Rectangle rc, Size availableSize, bool left)
 		{
-			Rectangle[] rects = new Rectangle[item.Items.Count];
+			Rectangle[] rects = new Rectangle[band.Items.Count];
 			Point point = rc.Location;
 
-			if (item.IsResizable)
+			if (band.IsResizable)
 			{
 				int length = 0;
 				for (int i = 0; i < rects.Length; i++)
 				{
-					item.Items[i].Length = Math.Max(item.Items[i].Length, 32);
+					band.Items[i].Length = Math.Max(band.Items[i].Length, 32);
 				}
 
 				for (int i = 0; i < rects.Length; i++)
 				{
-					length += item.Items[i].Length;
+					length += band.Items[i].Length;
 					if (i < rects.Length - 1)
-						length += Spacing(item);
+						length += Spacing(band);
 				}
 
 				if (length > rc.Height)
 				{
 					for (int i = 0; i < rects.Length; i++)
 					{
-						item.Items[i].Length = (item.Items[i].Length * rc.Height) / length;
+						band.Items[i].Length = (band.Items[i].Length * rc.Height) / length;
 					}
 				}
 				else if (length < rc.Height)
 				{
 					for (int i = 0; i < rects.Length; i++)
 					{
-						item.Items[i].Length = (item.Items[i].Length * rc.Height) / length;
+						band.Items[i].Length = (band.Items[i].Length * rc.Height) / length;
 					}
 				}
 
 
 				for (int i = 0; i < rects.Length; i++)
 				{
-					item.Items[i].Length = Math.Max(item.Items[i].Length, 32);
+					band.Items[i].Length = Math.Max(band.Items[i].Length, 32);
 				}
 
-				availableSize.Width = item.Size;
+				availableSize.Width = band.Size;
 			}
 
 			for (int i = 0; i < rects.Length; i++)
 			{
-				Control element = item.Items[i].Control;
-				Size preferredSize = item.Items[i].GetPreferredSize(availableSize);
+				Control element = band.Items[i].Control;
+				Size preferredSize = band.Items[i].GetPreferredSize(availableSize);
 				rc.Width = Math.Max(rc.Width, preferredSize.Width);
 
 				if (element is TabStrip)
 				{
-					if (i == item.Items.Count - 1)
+					if (i == band.Items.Count - 1)
 						preferredSize.Height = rc.Bottom - point.Y;
 					else
-						preferredSize.Height = item.Items[i].Length;
+						preferredSize.Height = band.Items[i].Length;
 				}
 
 				rects[i] = new Rectangle(point, preferredSize);
 				point.Y += preferredSize.Height;
 				if (i < rects.Length - 1)
-					point.Y += Spacing(item);
+					point.Y += Spacing(band);
 			}
 
-			if (item.Size < rc.Width)
-				item.Size = rc.Width;
+			if (band.Size < rc.Width)
+				band.Size = rc.Width;
 
 
 			if (!left)
@@ -306,25 +306,25 @@ namespace Syvara.Browser.Framework
 				}
 			}
 
-			if (item.IsResizable)
+			if (band.IsResizable)
 			{
 				for (int i = 0; i < rects.Length; i++)
 				{
-					if (item.Items[i].Control is TabStrip)
+					if (band.Items[i].Control is TabStrip)
 					{
-						rects[i].Width = item.Size;
+						rects[i].Width = band.Size;
 					}
 				}
 			}
 			else
 			{
-				item.Size = rc.Width;
+				band.Size = rc.Width;
 			}
 
 
 			if (point.Y < rc.Bottom)
 			{
-				if (item.IsResizable)
+				if (band.IsResizable)
 				{
 					rects[rects.Length - 1].Height += rc.Bottom - point.Y;
 				}
@@ -333,7 +333,7 @@ namespace Syvara.Browser.Framework
 					int delta = 0;
 					for (int i = 0; i < rects.Length; i++)
 					{
-						ToolStrip toolStrip = item.Items[i].Control as ToolStrip;
+						ToolStrip toolStrip = band.Items[i].Control as ToolStrip;
 						if (toolStrip != null && toolStrip.Stretch)
 						{
 							delta = rc.Bottom - point.Y;
@@ -348,7 +348,7 @@ namespace Syvara.Browser.Framework
 			}
 			else if (point.Y > rc.Bottom)
 			{
-				if (!item.IsResizable)
+				if (!band.IsResizable)
 				{
 					int delta = point.Y - rc.Bottom;
 					for (int i = 0; i < rects.Length; i++)
@@ -364,7 +364,7 @@ namespace Syvara.Browser.Framework
 						rects[i].Location = point;
 						point.Y += rects[i].Height;
 						if (i < rects.Length - 1)
-							point.Y += Spacing(item);
+							point.Y += Spacing(band);
 					}
 
 					Rectangle last = Last(rects);
@@ -377,11 +377,11 @@ namespace Syvara.Browser.Framework
 
 			for (int i = 0; i < rects.Length; i++)
 			{
-				item.Items[i].Control.Bounds = rects[i];
+				band.Items[i].Control.Bounds = rects[i];
 			}
 
-			rc.Width = item.Size;
-			item.Bounds = rc;
+			rc.Width = band.Size;
+			band.Bounds = rc;
 			return rc.Width;
 		}
 
@@ -478,9 +478,9 @@ namespace Syvara.Browser.Framework
 			return rc.Width;
 		}
 
-		private static int Spacing(DockPanelBand item)
+		private static int Spacing(DockPanelBand band)
 		{
-			if (item.IsResizable)
+			if (band.IsResizable)
 				return 4;
 			else
 				return 1;
