@@ -199,7 +199,7 @@ namespace Syvara.Browser.Framework
 				for (int i = 0; i < rects.Length; i++)
 				{
 					Rectangle r = rects[i];
-					r.Width -= (int)((float)r.Width / (float)point.X * delta);
+					r.Width -= (int)((float)r.Width / point.X * delta);
 					rects[i] = r;
 				}
 
@@ -354,7 +354,7 @@ namespace Syvara.Browser.Framework
 					for (int i = 0; i < rects.Length; i++)
 					{
 						Rectangle r = rects[i];
-						r.Height -= (int)((float)r.Height / (float)point.Y * delta);
+						r.Height -= (int)((float)r.Height / point.Y * delta);
 						rects[i] = r;
 					}
 
@@ -448,7 +448,7 @@ namespace Syvara.Browser.Framework
 					for (int i = 0; i < rects.Length; i++)
 					{
 						Rectangle r = rects[i];
-						r.Height -= (int)((float)r.Height / (float)point.Y * delta);
+						r.Height -= (int)((float)r.Height / point.Y * delta);
 						rects[i] = r;
 					}
 
