@@ -678,11 +678,11 @@ namespace Syvara.Browser.Framework
             {
                 // Check to see if the mouse position is less the the horizontal bounds of the display items.
                 int dw = 0;
-                foreach (var index in DisplayedItems)
+                foreach (var item in DisplayedItems)
                 {
-                    var r = index.Bounds;
+                    var r = item.Bounds;
                     if (r.Right > dw)
-                        dw = index.Bounds.Right;
+                        dw = item.Bounds.Right;
                 }
                 if (e.X > dw && GripVisible)
                 {
