@@ -313,24 +313,24 @@ namespace Syvara.Browser.Framework {
 		
 		
 		internal override void OnItemAdded(ToolStripItem item) {
-			TabStripItem TabItem = item as TabStripItem;
+			TabStripItem tabItem = item as TabStripItem;
 
-			if (TabItem != null) {
-				TabItem.Control.Visible = false;
-				Controls.Add(TabItem.Control);
+			if (tabItem != null) {
+				tabItem.Control.Visible = false;
+				Controls.Add(tabItem.Control);
 				
 				if (Items.Count == 1) // first tab - select it
-					SelectedTab = TabItem;
+					SelectedTab = tabItem;
 			}
 
 			base.OnItemAdded(item);
 		}
 		
 		internal override void OnItemRemoved(ToolStripItem item) {
-			TabStripItem TabItem = item as TabStripItem;
+			TabStripItem tabItem = item as TabStripItem;
 			
-			if (TabItem != null) {
-				if (selectedTab == TabItem) {
+			if (tabItem != null) {
+				if (selectedTab == tabItem) {
 					
 					if (Items.Count > 0)
 						SelectedTab = Items[0] as TabStripItem;
@@ -340,10 +340,10 @@ namespace Syvara.Browser.Framework {
 				
 				// Move the focus on before the control leaves the form, as Windows Forms does;
 				// Mono would leave it with the detached control and the keyboard with it.
-				if (TabItem.Control.ContainsFocus)
-					FindForm().SelectNextControl(TabItem.Control, true, true, true, true);
+				if (tabItem.Control.ContainsFocus)
+					FindForm().SelectNextControl(tabItem.Control, true, true, true, true);
 					
-				TabItem.Control.Parent = null;
+				tabItem.Control.Parent = null;
 			}
 				
 			base.OnItemRemoved(item);
