@@ -182,31 +182,31 @@ namespace Syvara.Browser.Framework {
 		}
 		
 		public override Size GetPreferredSize(Size sizeConstraints) {
-			Size sizeProposed = Size.Empty; 
+			Size preferredSize = Size.Empty; 
 			
 			foreach (ToolStripItem item in Items) {
 				if (!item.Visible || item.Overflow == ToolStripItemOverflow.Always)
 					continue;
 				
 				Size itemSize = item.Measure(new Size(0, 22));
-				if (itemSize.Width > sizeProposed.Width)
-					sizeProposed.Width = itemSize.Width;
+				if (itemSize.Width > preferredSize.Width)
+					preferredSize.Width = itemSize.Width;
 				
-				sizeProposed.Height += itemSize.Height + 1; // This +1 is unwarranted, but it's the only way to avoid the overlap with the parent menu
+				preferredSize.Height += itemSize.Height + 1; // This +1 is unwarranted, but it's the only way to avoid the overlap with the parent menu
 			}
 			
-			sizeProposed.Height -= 1; 	// The last +1 is redundant, so we remove it here                
+			preferredSize.Height -= 1; 	// The last +1 is redundant, so we remove it here                
 			
-			if (sizeProposed.Width < 23)
-				sizeProposed.Width = 23;
+			if (preferredSize.Width < 23)
+				preferredSize.Width = 23;
 			
-			if (sizeProposed.Height < 22)
-				sizeProposed.Height = 22;
+			if (preferredSize.Height < 22)
+				preferredSize.Height = 22;
 			
-			sizeProposed.Width += 4; // Border
-			sizeProposed.Height += 4;
+			preferredSize.Width += 4; // Border
+			preferredSize.Height += 4;
 			
-			return sizeProposed;
+			return preferredSize;
 		}
 	}
 	
