@@ -421,8 +421,6 @@ namespace Syvara.Browser.Framework {
 		}
 		
 		protected virtual Size MeasureOverride(Size proposedSize) {
-			ToolStrip parent = Parent;
-			
 			if (parent == null)
 				return Size.Empty;
 			
