@@ -852,10 +852,7 @@ namespace Syvara.Browser.Framework
     {
       Rectangle rcImage = item.Bounds;
 
-      using( Brush br = new SolidBrush( colors.Grip ) )
-      {
-        g.FillRectangle( colors.AppBackground, rcImage );
-      }
+      g.FillRectangle( colors.AppBackground, rcImage );
 
       Color crossColor;
       if( item.Selected )
