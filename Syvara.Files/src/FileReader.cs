@@ -444,7 +444,7 @@ namespace Syvara.Files
 
             // Returns the descriptor's Instance cast to T, so an instance of another type throws
             // InvalidCastException.
-            return (T)((object)this.instanceFile.Descriptors[value >> 8].Instance);
+            return (T)this.instanceFile.Descriptors[value >> 8].Instance;
         }
 
         internal T[] ReadInstanceArray<T>(int length)
