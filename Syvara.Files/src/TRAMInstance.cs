@@ -400,13 +400,13 @@ namespace Syvara.Files
 
 		delegate T ReadElement<T>(FileReader reader);
 
-		T[] ReadRawArray<T>(int offset, int count, ReadElement<T> elemntReader)
+		T[] ReadRawArray<T>(int offset, int count, ReadElement<T> elementReader)
 		{
 			if (count == 0 || offset == 0) return null;
 
 			FileReader reader = File.GetRawReader(offset);
 			T[] r = new T[count];
-			for (int i = 0; i < r.Length; i++) r[i] = elemntReader(reader);
+			for (int i = 0; i < r.Length; i++) r[i] = elementReader(reader);
 			return r;
 		}
 	}
