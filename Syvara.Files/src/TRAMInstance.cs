@@ -841,7 +841,7 @@ namespace Syvara.Files
 		internal TRAMExtent(FileReader reader)
 		{
 			frame = reader.ReadInt16();
-			angle = reader.ReadUInt16() * 6.2831855f / 65535.0f;
+			angle = reader.ReadUInt16() * MathHelper.TwoPi / 65535.0f;
 			length = reader.ReadUInt16() * 0.01f;
 			reader.SkipUnused(2);
 			minY = reader.ReadInt16() * 0.01f;
