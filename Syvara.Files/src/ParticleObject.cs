@@ -24,7 +24,7 @@ namespace Syvara.Files
             this.tag = reader.ReadString(48);
 
             // Only the "Decal" flag appears to be used
-            this.flags = (ParticleFlags)(reader.ReadInt16() & 2);
+            this.flags = (ParticleFlags)reader.ReadInt16() & ParticleFlags.Decal;
 
             // The decal scale is read as two consecutive floats, X then Y.
             this.decalScale = reader.ReadVector2();
