@@ -111,7 +111,7 @@ namespace Syvara.Files
             afterReloadPause = reader.ReadInt16();
             capacity = reader.ReadInt16();
             int particleCount = reader.ReadInt16();
-            int firingMode = reader.ReadInt16();
+            int firingModeCount = reader.ReadInt16();
             beforeReloadPause = reader.ReadInt16();
 
             reader.SkipUnknown(2); // pad
@@ -119,7 +119,7 @@ namespace Syvara.Files
 
             flags = reader.ReadInt32();
 
-            firingModes = new ONWCFiringMode[firingMode];
+            firingModes = new ONWCFiringMode[firingModeCount];
             for (int i = 0; i < 2 /*skillSetCount*/; i++)
             {
                 if (i < firingModes.Length)
