@@ -24,8 +24,8 @@ namespace Syvara.Files
 		internal AKBAElement(FileReader reader)
 		{
 			this.planeIndex = reader.ReadInt32();
-			this.akaaIndex1 = reader.ReadInt32();
-			this.akaaIndex2 = reader.ReadInt32();
+			this.akaaIndexStart = reader.ReadInt32();
+			this.akaaIndexEnd = reader.ReadInt32();
 
 			// The sixteen bytes after the three indices are skipped so that the next record starts
 			// at its own offset.
@@ -33,11 +33,11 @@ namespace Syvara.Files
 		}
 
 		public int PlaneIndex { get { return this.planeIndex; } }
-		public int AdjacenyListStart { get { return this.akaaIndex1; } }
-		public int AdjacencyListEnd { get { return this.akaaIndex2; } }
+		public int AdjacenyListStart { get { return this.akaaIndexStart; } }
+		public int AdjacencyListEnd { get { return this.akaaIndexEnd; } }
 
 		private int planeIndex;
-		private int akaaIndex1;
-		private int akaaIndex2;
+		private int akaaIndexStart;
+		private int akaaIndexEnd;
 	}
 }
