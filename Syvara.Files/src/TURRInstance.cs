@@ -35,7 +35,7 @@ namespace Syvara.Files
 			this.baseGeometry = reader.ReadInstanceLink<M3GMInstance>();
 			// The base has an extra link read here, between its geometry and its flags, and
 			// removing this read would shift every later field.
-			this.baseLsData = reader.ReadInstanceLink<OBLSInstance>();
+			this.baseLightSource = reader.ReadInstanceLink<OBLSInstance>();
 			this.baseGunkFlags = (AGQGFlags)reader.ReadInt32();
 
 			// The turret and barrel follow the base pattern without the extra link: a geometry
@@ -90,7 +90,7 @@ namespace Syvara.Files
 		private float aimingSpeed;
 
 		private InstanceLink<M3GMInstance> baseGeometry;
-		private InstanceLink<OBLSInstance> baseLsData;
+		private InstanceLink<OBLSInstance> baseLightSource;
 		private AGQGFlags baseGunkFlags;
 
 		private InstanceLink<M3GMInstance> turretGeometry;
