@@ -56,8 +56,7 @@ namespace Syvara.Files
                 difficultyFactors[i] = new DifficultyFactors(reader);
             }
 
-            int autoPromptSettingsCount = reader.ReadInt32();
-            autoPromptSettings = new AutoPrompt[autoPromptSettingsCount];
+            autoPromptSettings = new AutoPrompt[reader.ReadInt32()];
             for (int i = 0; i < autoPromptSettings.Length; i++)
             {
                 autoPromptSettings[i] = new AutoPrompt(reader);

@@ -22,7 +22,6 @@ namespace Syvara.Files
         }
         private object FromReader(FileReader reader, int dataLength)
         {
-            long startPosition = reader.BaseStream.Position;
             int dataType = reader.ReadInt32();
             int unknown = reader.ReadInt32();
             switch (dataType)
