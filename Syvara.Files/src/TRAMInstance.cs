@@ -400,13 +400,13 @@ namespace Syvara.Files
 
 		delegate T ReadElement<T>(FileReader reader);
 
-		T[] ReadRawArray<T>(int offset, int count, ReadElement<T> elemntReader)
+		T[] ReadRawArray<T>(int offset, int count, ReadElement<T> elementReader)
 		{
 			if (count == 0 || offset == 0) return null;
 
 			FileReader reader = File.GetRawReader(offset);
 			T[] r = new T[count];
-			for (int i = 0; i < r.Length; i++) r[i] = elemntReader(reader);
+			for (int i = 0; i < r.Length; i++) r[i] = elementReader(reader);
 			return r;
 		}
 	}
@@ -841,7 +841,7 @@ namespace Syvara.Files
 		internal TRAMExtent(FileReader reader)
 		{
 			frame = reader.ReadInt16();
-			angle = reader.ReadUInt16() * 6.2831855f / 65535.0f;
+			angle = reader.ReadUInt16() * MathHelper.TwoPi / 65535.0f;
 			length = reader.ReadUInt16() * 0.01f;
 			reader.SkipUnused(2);
 			minY = reader.ReadInt16() * 0.01f;
