@@ -8,8 +8,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Syvara.Browser.Framework;
 using Syvara.Files;
-using GraphicsBuffer = Microsoft.Xna.Framework.Graphics.IndexBuffer;
-using Texture = Microsoft.Xna.Framework.Graphics.Texture2D;
 
 namespace Syvara.Browser.Views.Xna
 {
@@ -25,9 +23,9 @@ namespace Syvara.Browser.Views.Xna
 
         private IStatusBarService statusBarService;
         
-        private Texture whiteTexture;
-        private Texture transparentTexture;
-        private Texture blueTexture;
+        private Texture2D whiteTexture;
+        private Texture2D transparentTexture;
+        private Texture2D blueTexture;
         
         private bool wireframe;
         private int cameraVersion;
@@ -386,7 +384,7 @@ namespace Syvara.Browser.Views.Xna
             timer.Enabled = true;
         }
 
-        protected Texture WhiteTexture 
+        protected Texture2D WhiteTexture 
         {
             get
             {
@@ -396,7 +394,7 @@ namespace Syvara.Browser.Views.Xna
                 return whiteTexture;
             }
         }
-        protected Texture TransparentTexture
+        protected Texture2D TransparentTexture
         {
             get
             {
@@ -406,7 +404,7 @@ namespace Syvara.Browser.Views.Xna
                 return transparentTexture;
             }
         }
-        protected Texture BlueTexture
+        protected Texture2D BlueTexture
         {
             get
             {
@@ -568,16 +566,16 @@ namespace Syvara.Browser.Views.Xna
             return buffer;
         }
 
-        protected GraphicsBuffer CreateIndexBuffer(ushort[] indices)
+        protected IndexBuffer CreateIndexBuffer(ushort[] indices)
         {
-            GraphicsBuffer buffer = new GraphicsBuffer(device, typeof(ushort), indices.Length, BufferUsage.WriteOnly);
+            IndexBuffer buffer = new IndexBuffer(device, typeof(ushort), indices.Length, BufferUsage.WriteOnly);
             buffer.SetData(indices);
             return buffer;
         }
 
-        private Texture CreateTexture<T>(int width, int height, T[] colorData) where T : struct
+        private Texture2D CreateTexture<T>(int width, int height, T[] colorData) where T : struct
         {
-            Texture texture = new Texture(device, width, height, false, SurfaceFormat.Color);
+            Texture2D texture = new Texture2D(device, width, height, false, SurfaceFormat.Color);
             texture.SetData(colorData);
             return texture;
         }
