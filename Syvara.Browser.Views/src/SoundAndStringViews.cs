@@ -45,10 +45,10 @@ namespace Syvara.Browser.Views
         {
             InitializeComponent();
 
-            this.Disposed += new EventHandler(SNDDViewer_Disposed);
+            this.Disposed += new EventHandler(SoundView_Disposed);
         }
 
-        void SNDDViewer_Disposed(object sender, EventArgs e)
+        void SoundView_Disposed(object sender, EventArgs e)
         {
             if (soundPlayer != null)
             {
@@ -319,11 +319,11 @@ namespace Syvara.Browser.Views
                 return;
             }
 
-            StNAInstance tNAarry = (StNAInstance)this.Instance;
-            TStrWrapper[] items = new TStrWrapper[tNAarry.Count];
+            StNAInstance stna = (StNAInstance)this.Instance;
+            TStrWrapper[] items = new TStrWrapper[stna.Count];
             for (int i = 0; i < items.Length; i++)
             {
-                string text = tNAarry[i].Text;
+                string text = stna[i].Text;
                 items[i] = new TStrWrapper(i, text);
             }
 
