@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework;
 using System.Linq;
 using Syvara.Browser.Framework;
 using Syvara.Browser.Views.Xna;
-using M3GMVertex = Syvara.Files.Binary.VertexDeclarations.M3GMVertexWithBasePose;
 
 namespace Syvara.Browser.Views
 {

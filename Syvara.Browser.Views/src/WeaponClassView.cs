@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Syvara.Browser.Framework;
 using Syvara.Browser.Views.Xna;
-using M3GMVertex = Syvara.Files.Binary.VertexDeclarations.M3GMVertexWithBasePose;
 
 namespace Syvara.Browser.Views
 {
