@@ -174,12 +174,12 @@ namespace Syvara.Browser.Views
                     return;
 
                 // geometry
-                points = (Vector3[])akev.Points;
+                points = akev.Points;
                 pointIndices = akev.Quads.Points;
-                planes = (Plane[])akev.Planes;
-                quads = (AGQGElement[])akev.Quads;
+                planes = akev.Planes;
+                quads = akev.Quads;
                 quadFlags = akev.Quads.Flags;
-                quadCollision = (AGQCElement[])akev.QuadCollision;
+                quadCollision = akev.QuadCollision;
 
                 positionNormalDeclaration = new VertexDeclaration(
                     new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),

@@ -398,7 +398,7 @@ namespace Syvara.Browser.Views
 
 					for (int j = n; j < next; j++)
 					{
-						float amount = (float)(j - n) / (float)(next - n);
+						float amount = (float)(j - n) / (next - n);
 
 						Quaternion rot = Quaternion.Lerp(fromR, toR, amount);
 						Vector3 trans = Vector3.Lerp(fromT, toT, amount);

@@ -145,7 +145,7 @@ namespace Syvara.Browser.Views
             foreach (var geom in bones)
             {
                 var points = new Vector3[geom.Source.Points.Count];
-                Vector3.Transform((Vector3[])geom.Source.Points, ref geom.Transforms[frame], points);
+                Vector3.Transform(geom.Source.Points, ref geom.Transforms[frame], points);
 
                 var bbox = geom.Source.Points.BoundingBox;
                 bbox = BoundingBox.CreateFromPoints(points);
