@@ -323,8 +323,7 @@ namespace Syvara.Browser.Views
             TStrWrapper[] items = new TStrWrapper[stna.Count];
             for (int i = 0; i < items.Length; i++)
             {
-                string text = stna[i].Text;
-                items[i] = new TStrWrapper(i, text);
+                items[i] = new TStrWrapper(i, stna[i].Text);
             }
 
             this.DataSource = items;

@@ -135,8 +135,6 @@ namespace Syvara.Browser.Views
         
         void DrawExtent(int frame, TRAMInstance tram)
         {
-            var device = GraphicsDevice;
-
             BoundingBox extents = new BoundingBox();
             effect.CurrentTechnique = effect.PositionTechnique;
             effect.World = Matrix.Identity;

@@ -22,8 +22,7 @@ namespace Syvara.Browser.Views.Xna
 
 			var context = new MyProcessorContext();
 			var compiled = compiler.Process(content, context);
-			var code = compiled.GetEffectCode();
-			return code;
+			return compiled.GetEffectCode();
 		}
 
 		#region Content Processors
