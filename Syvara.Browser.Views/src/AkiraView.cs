@@ -978,12 +978,12 @@ namespace Syvara.Browser.Views
 				BoundingBox quadBox = akev.QuadCollision[selectedQuadIndex].BoundingBox;
 
 				List<PackedPositionSize> boxes;
-                if (octtree.ppp.TryGetValue(selectedQuadIndex, out boxes))
+                if (octtree.quadLeafBoxes.TryGetValue(selectedQuadIndex, out boxes))
 				{
-					foreach (PackedPositionSize ppl in boxes)
+					foreach (PackedPositionSize leaf in boxes)
 					{
-						Vector3 position = new Vector3(ppl.MaxX, ppl.MaxY, ppl.MaxZ);
-						Vector3 size = new Vector3(ppl.Size);
+						Vector3 position = new Vector3(leaf.MaxX, leaf.MaxY, leaf.MaxZ);
+						Vector3 size = new Vector3(leaf.Size);
 
 						// OTLF nodes seems to be associated with the max
 						// corner, not the min (?)

@@ -109,7 +109,7 @@ namespace Syvara.Browser.Views.Utils
 		public PackedPositionSize[] posSizes;
 		public PackedQuadRange[] quadRanges;
 
-		public Dictionary<int, List<PackedPositionSize>> ppp;
+		public Dictionary<int, List<PackedPositionSize>> quadLeafBoxes;
 
 		public Octtree(AKOTInstance akot)
 		{
@@ -148,18 +148,18 @@ namespace Syvara.Browser.Views.Utils
 
 			this.quadList = akot.QuadList;
 
-			this.ppp = new Dictionary<int, List<PackedPositionSize>>();
+			this.quadLeafBoxes = new Dictionary<int, List<PackedPositionSize>>();
 			for (int i = 0; i < quadRanges.Length; i++)
 			{
 				var r = quadRanges[i];
 				for (int j = r.Start; j < r.Start + r.Length; j++)
 				{
-					var qj = akot.QuadList[j];
+					var quadIndex = akot.QuadList[j];
 					List<PackedPositionSize> list;
-					if (!ppp.TryGetValue(qj, out list))
+					if (!quadLeafBoxes.TryGetValue(quadIndex, out list))
 					{
 						list = new List<PackedPositionSize>();
-						ppp.Add(qj, list);
+						quadLeafBoxes.Add(quadIndex, list);
 					}
 					list.Add(posSizes[i]);
 				}
@@ -171,7 +171,7 @@ namespace Syvara.Browser.Views.Utils
 			int px = (int)position.X;
 			int py = (int)position.Y;
 			int pz = (int)position.Z;
-			int nodes = 0;
+			int node = 0;
 			int cx = 0, cy = 0, cz = 0;
 			int size = 0x1000;
 			while (true)
@@ -179,10 +179,10 @@ namespace Syvara.Browser.Views.Utils
 				int x = px < cx ? 0 : 4;
 				int y = py < cy ? 0 : 2;
 				int z = pz < cz ? 0 : 1;
-				nodes = this.nodes[nodes * 8 + x + y + z];
-				if (nodes < -1)
-					return nodes & int.MaxValue;
-				else if (nodes == -1)
+				node = this.nodes[node * 8 + x + y + z];
+				if (node < -1)
+					return node & int.MaxValue;
+				else if (node == -1)
 					return -1;
 
 				size /= 2;
