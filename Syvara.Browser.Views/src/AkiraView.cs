@@ -1225,14 +1225,14 @@ namespace Syvara.Browser.Views
 							(AGQGProjectionPlane)((int)(quadFlags[i] & AGQGFlags.ProjectionMask) >> 25);
 
 						{
-							bool h;
+							bool hit;
 
 							if ((quadFlags[i] & AGQGFlags.Beam) != 0)
-								h = PointInTriangle(ref point, i, projectionPlane);
+								hit = PointInTriangle(ref point, i, projectionPlane);
 							else
-								h = PointInQuad(ref point, i, projectionPlane);
+								hit = PointInQuad(ref point, i, projectionPlane);
 
-							if (h)
+							if (hit)
 							{
 								intersectionPoint = point;
 								intersectedQuadIndex = i;
@@ -1610,7 +1610,7 @@ namespace Syvara.Browser.Views
 			// find leaf
 			int bspNode = bnv.BspNode;
 
-			bool error = false;
+			bool inFrontOfPlane = false;
 			BoundingBox bounds = bnv.BoundingBox;
 
 			while (bspNode != -1)
@@ -1625,14 +1625,14 @@ namespace Syvara.Browser.Views
 					plane.Normal = -plane.Normal;
 				}
 
-				error = plane.DotCoordinate(position) >= eps;
+				inFrontOfPlane = plane.DotCoordinate(position) >= eps;
 
-				bspNode = error
+				bspNode = inFrontOfPlane
 					? node.FrontChildIndex
 					: node.BackChildIndex;
 			}
 
-			if (error)
+			if (inFrontOfPlane)
 			{
 				return;
 			}
