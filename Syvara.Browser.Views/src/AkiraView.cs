@@ -133,7 +133,7 @@ namespace Syvara.Browser.Views
 			return true;
 		}
 
-		#region IView Members
+		#region IInstanceView Members
 
 		public string ObjectNameFilter
 		{

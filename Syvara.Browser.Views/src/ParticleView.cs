@@ -44,7 +44,7 @@ namespace Syvara.Browser.Views
 			}
 		}
 
-		#region GraphicsComponent overrides
+		#region GraphicsView overrides
 
 		protected override void LoadContent()
 		{
