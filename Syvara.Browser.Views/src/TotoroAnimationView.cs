@@ -24,15 +24,15 @@ namespace Syvara.Browser.Views
         
         protected override void LoadModel()
         {
-            var static_tram = (TRAMInstance)Instance;
-            if (static_tram == null)
+            var tram = (TRAMInstance)Instance;
+            if (tram == null)
                 return;
 
-            var oncc = static_tram.File.GetInstance<ONCCInstance>("konoko_generic");
+            var oncc = tram.File.GetInstance<ONCCInstance>("konoko_generic");
             if (oncc == null)
             {
                 // konoko_generic not in DAT file, let's take the first available agent model
-                var konokos = static_tram.File.GetDescriptors(TemplateTag.ONCC);
+                var konokos = tram.File.GetDescriptors(TemplateTag.ONCC);
                 foreach (var descriptor in konokos)
                 {
                     oncc = (ONCCInstance)descriptor.Instance;
@@ -46,10 +46,10 @@ namespace Syvara.Browser.Views
                 // Still nothing found? Let's chack other DAT files then
                 if (oncc == null)
                 {
-                    var paths = Directory.EnumerateFiles(static_tram.File.FileManager.GameDataFolder, "*.dat");
+                    var paths = Directory.EnumerateFiles(tram.File.FileManager.GameDataFolder, "*.dat");
                     foreach (var path in paths)
                     {
-                        var instance_file = static_tram.File.FileManager.OpenFile(path);
+                        var instance_file = tram.File.FileManager.OpenFile(path);
                         oncc = instance_file.GetInstance<ONCCInstance>("konoko_generic");
                         if (oncc != null)
                             break;
@@ -62,13 +62,13 @@ namespace Syvara.Browser.Views
             bones = LoadCharacter(oncc);
 
             // Compute per-frame transform matrices
-            ComputeFrameTransforms(static_tram, oncc.BodySet[0], bones);
+            ComputeFrameTransforms(tram, oncc.BodySet[0], bones);
         }
         
         void ComputeFrameTransforms(TRAMInstance tram, TRCMInstance trcm, List<Geometry> bones)
         {
             var translations = trcm.Translations;
-            var treeary= trcm.Tree;
+            var tria= trcm.Tree;
 
             TRAMInstance static_tram = null;
             if ((tram.Flags & TRAMFlags.NonStatic) != 0)
@@ -87,7 +87,7 @@ namespace Syvara.Browser.Views
             float dy = 0.0f;
             for (int i = 0; i < tram.FrameCount; i++)
             {
-                for (int x = 0; x < treeary.Count; x++) 
+                for (int x = 0; x < tria.Count; x++) 
                 {
                     var geom = bones[x];
                     Matrix transform;
@@ -110,10 +110,10 @@ namespace Syvara.Browser.Views
                 }
 
                 // repair the transformation matrices according to the hierarchy
-                BodyView.UpdateChildTransforms(bones, treeary, i);
+                BodyView.UpdateChildTransforms(bones, tria, i);
 
                 // apply root translation to all bones
-                for (int x = 0; x < treeary.Count; x++)
+                for (int x = 0; x < tria.Count; x++)
                 {
                     Vector3 xlate;
                     if (static_tram != null)
