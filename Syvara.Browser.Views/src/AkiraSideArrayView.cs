@@ -14,11 +14,11 @@ namespace Syvara.Browser.Views
 			private int index;
 			public int Index { get { return index; } set { index = value; } }
 			
-			private int listStart;
-			public int BnvIndex { get { return listStart; } set { listStart = value; } }
+			private int bnvIndex;
+			public int BnvIndex { get { return bnvIndex; } set { bnvIndex = value; } }
 			 
-			private int listEnd;
-			public int QuadIndex { get { return listEnd; } set { listEnd = value; } }
+			private int quadIndex;
+			public int QuadIndex { get { return quadIndex; } set { quadIndex = value; } }
 		}
 		
 		protected override void OnInstanceChanged(EventArgs e) 
