@@ -226,20 +226,20 @@ namespace Syvara.Browser.Views
                         Vector3 normal = Vector3.Cross(polygon[1] - polygon[0], polygon[2] - polygon[1]);
                         normal.Normalize();
 
-                        foreach (Vector3[] polyon2 in polygons)
+                        foreach (Vector3[] clippedPolygon in polygons)
                         {
                             // Add the vertices (tesselation)
-                            for (int j = 1; j < polyon2.Length - 1; j++)
+                            for (int j = 1; j < clippedPolygon.Length - 1; j++)
                             {
-                                environmentVertices.Add(polyon2[0]);
+                                environmentVertices.Add(clippedPolygon[0]);
                                 environmentVertices.Add(normal);
-                                environmentVertices.Add(polyon2[j]);
+                                environmentVertices.Add(clippedPolygon[j]);
                                 environmentVertices.Add(normal);
-                                environmentVertices.Add(polyon2[j + 1]);
+                                environmentVertices.Add(clippedPolygon[j + 1]);
                                 environmentVertices.Add(normal);
                             }
 
-                            foreach (Vector3 v in polyon2)
+                            foreach (Vector3 v in clippedPolygon)
                             {
                                 bmin = Vector3.Min(bmin, v);
                                 bmax = Vector3.Max(bmax, v);
