@@ -10,7 +10,7 @@ namespace Syvara.Browser.Views
 	{
 		private IServiceProvider serviceProvider;
 		private AGDBInstance agdb;
-		private AkiraView onlvView;
+		private AkiraView akevView;
 		private readonly TreeViewEx tvEnvObjects;
 		private readonly Splitter splitter;
 		
@@ -70,29 +70,29 @@ namespace Syvara.Browser.Views
 				return;
 			}
 			AGDBElement agdbElement = e.Node.Tag as AGDBElement;
-			if (onlvView == null || onlvView.Instance == null) {
-				var onlvInstances = agdb.File.GetDescriptors(TemplateTag.AKEV);
-				if (onlvInstances.Count > 0) {
-					if (onlvView == null) {
-						onlvView = new AkiraView(serviceProvider);
-						onlvView.Dock = DockStyle.Fill;
-						Controls.Add(onlvView);
-						onlvView.BringToFront();
+			if (akevView == null || akevView.Instance == null) {
+				var akevDescriptors = agdb.File.GetDescriptors(TemplateTag.AKEV);
+				if (akevDescriptors.Count > 0) {
+					if (akevView == null) {
+						akevView = new AkiraView(serviceProvider);
+						akevView.Dock = DockStyle.Fill;
+						Controls.Add(akevView);
+						akevView.BringToFront();
 					}
-					onlvView.Instance = onlvInstances[0].Instance;
+					akevView.Instance = akevDescriptors[0].Instance;
 				}
 			}		
-			if (onlvView != null && onlvView.Instance != null) {
+			if (akevView != null && akevView.Instance != null) {
 				if (agdbElement != null) {
-					onlvView.FileNameFilter = agdbElement.FileName;
+					akevView.FileNameFilter = agdbElement.FileName;
 					if (e.Node.Parent != null) {
-						onlvView.ObjectNameFilter = agdbElement.ObjectName;
+						akevView.ObjectNameFilter = agdbElement.ObjectName;
 					} else {
-						onlvView.ObjectNameFilter = null;
+						akevView.ObjectNameFilter = null;
 					}
 				} else {
-					onlvView.FileNameFilter = null;
-					onlvView.ObjectNameFilter = null;
+					akevView.FileNameFilter = null;
+					akevView.ObjectNameFilter = null;
 				}
 			}
 			ISelectionService selectionService = GetService<ISelectionService>();
