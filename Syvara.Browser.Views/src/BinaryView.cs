@@ -31,7 +31,7 @@ namespace Syvara.Browser.Views
 			this.dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
 			this.dataGridView.AllowUserToOrderColumns = true;
 			this.dataGridView.Dock = DockStyle.Fill;
-			this.dataGridView.SelectionChanged += objectList_SelectedIndexChanged;
+			this.dataGridView.SelectionChanged += dataGridView_SelectionChanged;
 			this.dataGridView.ReadOnly = true;
 			this.dataGridView.Visible = false;
 			this.dataGridView.DefaultCellStyle.WrapMode = DataGridViewTriState.False;
@@ -76,7 +76,7 @@ namespace Syvara.Browser.Views
 			ResumeLayout();
 		}
 		
-		void objectList_SelectedIndexChanged(object sender, System.EventArgs e)
+		void dataGridView_SelectionChanged(object sender, System.EventArgs e)
 		{
 			ISelectionService selectionService = (ISelectionService)serviceProvider.GetService(typeof(ISelectionService));
 			if (selectionService == null) {
