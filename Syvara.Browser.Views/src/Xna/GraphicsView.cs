@@ -701,8 +701,8 @@ namespace Syvara.Browser.Views.Xna
                         TabStrip tabStrip = new TabStrip();
                         tabStrip.Items.Add(new TabStripItem("Camera", cameraSettings));
 
-                        AppForm m = (AppForm)owner;
-                        m.dockPanel.Controls.Add(tabStrip);
+                        AppForm appForm = (AppForm)owner;
+                        appForm.dockPanel.Controls.Add(tabStrip);
                     }
                     break;
 
@@ -782,11 +782,11 @@ namespace Syvara.Browser.Views.Xna
             {
                 this.RenderWindow.Cursor = Cursors.Cross;
 
-                float dxy = MathHelper.ToDegrees((float)Math.Atan(dx / 512));
-                float dyx = MathHelper.ToDegrees((float)Math.Atan(dy / 512));
+                float yawAngle = MathHelper.ToDegrees((float)Math.Atan(dx / 512));
+                float pitchAngle = MathHelper.ToDegrees((float)Math.Atan(dy / 512));
 
-                camera.RotateLeftRight(-dxy);
-                camera.RotateUpDown(dyx);
+                camera.RotateLeftRight(-yawAngle);
+                camera.RotateUpDown(pitchAngle);
             }
             else if (e.Button == MouseButtons.Right)
             {
