@@ -133,7 +133,7 @@ namespace Syvara.Browser.Views
 			return true;
 		}
 
-		#region IView Members
+		#region IInstanceView Members
 
 		public string ObjectNameFilter
 		{
@@ -398,7 +398,7 @@ namespace Syvara.Browser.Views
 
 					for (int j = n; j < next; j++)
 					{
-						float amount = (float)(j - n) / (float)(next - n);
+						float amount = (float)(j - n) / (next - n);
 
 						Quaternion rot = Quaternion.Lerp(fromR, toR, amount);
 						Vector3 trans = Vector3.Lerp(fromT, toT, amount);
@@ -978,12 +978,12 @@ namespace Syvara.Browser.Views
 				BoundingBox quadBox = akev.QuadCollision[selectedQuadIndex].BoundingBox;
 
 				List<PackedPositionSize> boxes;
-                if (octtree.ppp.TryGetValue(selectedQuadIndex, out boxes))
+                if (octtree.quadLeafBoxes.TryGetValue(selectedQuadIndex, out boxes))
 				{
-					foreach (PackedPositionSize ppl in boxes)
+					foreach (PackedPositionSize leaf in boxes)
 					{
-						Vector3 position = new Vector3(ppl.MaxX, ppl.MaxY, ppl.MaxZ);
-						Vector3 size = new Vector3(ppl.Size);
+						Vector3 position = new Vector3(leaf.MaxX, leaf.MaxY, leaf.MaxZ);
+						Vector3 size = new Vector3(leaf.Size);
 
 						// OTLF nodes seems to be associated with the max
 						// corner, not the min (?)
@@ -1225,14 +1225,14 @@ namespace Syvara.Browser.Views
 							(AGQGProjectionPlane)((int)(quadFlags[i] & AGQGFlags.ProjectionMask) >> 25);
 
 						{
-							bool h;
+							bool hit;
 
 							if ((quadFlags[i] & AGQGFlags.Beam) != 0)
-								h = PointInTriangle(ref point, i, projectionPlane);
+								hit = PointInTriangle(ref point, i, projectionPlane);
 							else
-								h = PointInQuad(ref point, i, projectionPlane);
+								hit = PointInQuad(ref point, i, projectionPlane);
 
-							if (h)
+							if (hit)
 							{
 								intersectionPoint = point;
 								intersectedQuadIndex = i;
@@ -1610,7 +1610,7 @@ namespace Syvara.Browser.Views
 			// find leaf
 			int bspNode = bnv.BspNode;
 
-			bool error = false;
+			bool inFrontOfPlane = false;
 			BoundingBox bounds = bnv.BoundingBox;
 
 			while (bspNode != -1)
@@ -1625,14 +1625,14 @@ namespace Syvara.Browser.Views
 					plane.Normal = -plane.Normal;
 				}
 
-				error = plane.DotCoordinate(position) >= eps;
+				inFrontOfPlane = plane.DotCoordinate(position) >= eps;
 
-				bspNode = error
+				bspNode = inFrontOfPlane
 					? node.FrontChildIndex
 					: node.BackChildIndex;
 			}
 
-			if (error)
+			if (inFrontOfPlane)
 			{
 				return;
 			}
