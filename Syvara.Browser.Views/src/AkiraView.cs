@@ -862,9 +862,9 @@ namespace Syvara.Browser.Views
 
 			int textureFrame;
 
-			if ((texture.Flags & TexOflags.AnimRandom) != 0)
+			if ((texture.Flags & TXMPFlags.AnimRandom) != 0)
 				textureFrame = rand.Next(0, animation.Count);
-			else if ((texture.Flags & TexOflags.Bidir) != 0)
+			else if ((texture.Flags & TXMPFlags.Bidir) != 0)
 			{
 				int twice = animation.Count * 2 - 1;
 				textureFrame = frame % twice;

@@ -133,7 +133,7 @@ namespace Syvara.Browser.Views
 
 			if (textures != null)
 			{
-				if ((txmp.Flags & TexOflags.Additive) != 0)
+				if ((txmp.Flags & TXMPFlags.Additive) != 0)
 					device.BlendState = BlendState.Additive;
 				else
 					device.BlendState = BlendState.AlphaBlend;
@@ -167,11 +167,11 @@ namespace Syvara.Browser.Views
 
 			var frame = RealTimeFrame / anim.Speed;
 			int i;
-			if ((txmp.Flags & TexOflags.AnimRandom) != 0)
+			if ((txmp.Flags & TXMPFlags.AnimRandom) != 0)
 			{
 				i = rand.Next(anim.Count);
 			}
-			else if ((txmp.Flags & TexOflags.Bidir) != 0)
+			else if ((txmp.Flags & TXMPFlags.Bidir) != 0)
 			{
 				int f = anim.Count * 2 - 1;
 				i = frame % f;

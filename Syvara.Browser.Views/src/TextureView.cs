@@ -144,7 +144,7 @@ namespace Syvara.Browser.Views
             rect.X = (Width - rect.Width) / 2;
             rect.Y = (Height - rect.Height) / 2;
 
-            if ((txmp.Flags & TexOflags.Additive) != 0)
+            if ((txmp.Flags & TXMPFlags.Additive) != 0)
             {
                 spriteBatch.Begin(
                     sortMode: SpriteSortMode.BackToFront,

@@ -10,7 +10,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Syvara.Files
 {
 	[Flags]
-	public enum TexOflags
+	public enum TXMPFlags
 	{
 		Additive = 1,
 		AnimRandom = 2,
@@ -29,7 +29,7 @@ namespace Syvara.Files
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class TXMPInstance : Instance
 	{
-		TexOflags flags;
+		TXMPFlags flags;
 		int width;
 		int height;
 		TXMPFormat format;
@@ -40,7 +40,7 @@ namespace Syvara.Files
 
 		internal TXMPInstance(FileReader reader) : base(reader)
 		{
-			this.flags = (TexOflags)reader.ReadInt32();
+			this.flags = (TXMPFlags)reader.ReadInt32();
 			this.width = reader.ReadInt16();
 			this.height = reader.ReadInt16();
 			this.format = (TXMPFormat)reader.ReadInt32();
@@ -49,7 +49,7 @@ namespace Syvara.Files
 			this.dataOffset = reader.ReadInt32();
 		}
 
-		public TexOflags Flags
+		public TXMPFlags Flags
 		{
 			get { return this.flags; }
 		}
