@@ -575,7 +575,7 @@ namespace Syvara.Browser.Framework {
 				if (Parent is ToolStripOverflow)
 					return Orientation.Horizontal;
 	
-				// prefer this item's parent directly over its owner, since overflow's parent is toolstrip
+				// prefer this item's owner over its parent
 				if (Owner != null) return Owner.Orientation;
 				if (Parent != null) return Parent.Orientation; 
 	
