@@ -10,7 +10,7 @@ using WF = System.Windows.Forms;
 
 namespace Syvara.Tests
 {
-    // The framework's jobs shown by its example program, driven by mouse events sent to the strips.
+    // What the framework's example program shows, driven by mouse events sent to the strips.
     [Collection("WinForms")]
     public class FrameworkExampleTests
     {
