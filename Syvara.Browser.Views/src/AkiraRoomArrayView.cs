@@ -338,7 +338,7 @@ namespace Syvara.Browser.Views
 
                 device.SetVertexBuffer(worldVertexBuffer);
                 effect.CurrentTechnique = effect.PositionNormalTechnique;
-                effect.EnableDefaultLighting2();
+                effect.EnableGrayLighting();
                 effect.World = Matrix.Identity;
                 effect.CurrentTechnique.Passes[0].Apply();
                 device.DrawPrimitives(PrimitiveType.TriangleList, 0, triangleCount);

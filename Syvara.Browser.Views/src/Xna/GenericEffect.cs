@@ -79,7 +79,7 @@ namespace Syvara.Browser.Views.Xna
 			CurrentTechnique.Passes[0].Apply();
 		}
 
-        public void EnableDefaultLighting2()
+        public void EnableGrayLighting()
         {
             lightAmbient.SetValue(new Vector3(0.1f));
 
